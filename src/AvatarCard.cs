@@ -62,8 +62,8 @@ namespace AvatarCashDash
             // Set up some render targets for the avatars.
             PresentationParameters pp = graphics.PresentationParameters;
             RenderTarget = new RenderTarget2D(graphics, AVATARIMAGEWIDTH, AVATARIMAGEHEIGHT,
-                1, SurfaceFormat.Color, pp.MultiSampleType,
-                pp.MultiSampleQuality);
+                false, SurfaceFormat.Color, DepthFormat.Depth24,
+                pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
             
             // Load 3D text test models
             tick = content.Load<Model>("Assets\\3DModels\\status\\tick");
@@ -78,18 +78,16 @@ namespace AvatarCashDash
             BlendedAvatarAnimation.Update(gameTime.ElapsedGameTime, true);
 
             // Draw an avatar into a texture render target
-            graphics.RenderState.AlphaBlendEnable = true;
-            graphics.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphics.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            graphics.BlendState = BlendState.NonPremultiplied;
 
-            graphics.SetRenderTarget(0, RenderTarget);
-            graphics.Clear(Color.TransparentBlack);
+            graphics.SetRenderTarget(RenderTarget);
+            graphics.Clear(Color.Transparent);
             
             AvatarRenderer.Draw(BlendedAvatarAnimation.BoneTransforms,
                 BlendedAvatarAnimation.Expression);
 
             // Build a string with their gamer tag and ready state
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             string stringToDraw;
 
@@ -138,8 +136,8 @@ namespace AvatarCashDash
                 mesh.Draw();
             }
 
-            graphics.SetRenderTarget(0, null);
-            CurrentFrame = RenderTarget.GetTexture();
+            graphics.SetRenderTarget(null);
+            CurrentFrame = RenderTarget;
         }
     }
 }

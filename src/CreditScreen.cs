@@ -166,7 +166,7 @@ namespace AvatarCashDash
             byte fade = TransitionAlpha;
 
             // SaveState restores the device render state when the batch ends.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,SpriteSortMode.Deferred,SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,BlendState.NonPremultiplied);
 
 
             // Stretches the background over the viewport, with alpha from the transition so it

@@ -72,7 +72,7 @@ namespace AvatarCashDash
 
             // SaveState restores the device state after End, so this overlay leaves the game's own
             // 3D render state unchanged.
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw shadow
             spriteBatch.DrawString(spriteFont, fps, new Vector2(33, 33),

@@ -414,7 +414,7 @@ namespace AvatarCashDash
                     #region Chasing the cash
                     //Retarget
                     CheckCollisions(ref ai);
-                    if (aiPlayers[i].CurrentAction == AvatarDude.ActionTakenByAvatar.Moving && ScreenManager.Coins.Count > 0)
+                    if (aiPlayers[i].CurrentAction == AIActions.Collect && ScreenManager.Coins.Count > 0)
                     {
                         if (Vector3.Distance(aiPlayers[i].Position, aiPlayers[i].Target) < 0.05f || aiPlayers[i].Target == Vector3.Zero)
                         {
@@ -643,9 +643,9 @@ namespace AvatarCashDash
             #endregion
             #region UI
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend,
+            spriteBatch.Begin(
         SpriteSortMode.Deferred,
-        SaveStateMode.SaveState);
+        BlendState.NonPremultiplied);
             #region Score and time
 
             for (int i = 0; i < playerScores.Count; i++)

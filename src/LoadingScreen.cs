@@ -238,8 +238,8 @@ namespace AvatarCashDash
 
                 // SaveState makes End restore the device state that SpriteBatch changed, so the
                 // coin's 3D render state is left as it was.
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                                                              SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred,
+                                                              BlendState.NonPremultiplied);
 
                 spriteBatch.DrawString(font, message, textPosition, color);
 
@@ -340,9 +340,7 @@ namespace AvatarCashDash
 
             // The totals are loadStartTime's totals plus this one frame's delta, not a running
             // sum. The coin rotation and the dot timer use only the elapsed values.
-            return new GameTime(loadStartTime.TotalRealTime + elapsedTime,
-                                elapsedTime,
-                                loadStartTime.TotalGameTime + elapsedTime,
+            return new GameTime(loadStartTime.TotalGameTime + elapsedTime,
                                 elapsedTime);
         }
 

@@ -782,7 +782,7 @@ namespace AvatarCashDash
             foreach (Object3D panel in fencePanels) { DrawModel(panel); }
 
             // draw scores
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             AvatarDude scoreCard;
             for(int i = 0; i < playerScores.Count; i++)

@@ -94,7 +94,7 @@ namespace AvatarCashDash
                 targetPosition = startPosition;
             }
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             spriteBatch.Draw(bgTex, currentPosition, null, Color.White, 0, Vector2.Zero, 0.3f, SpriteEffects.None, 0);
             spriteBatch.DrawString(font, Text, currentPosition + new Vector2(20, 0), mycolor, 0, Vector2.Zero , Scale, SpriteEffects.None, 0);
 

@@ -233,8 +233,8 @@ namespace AvatarCashDash
             // Fade the popup alpha during transitions.
             byte fade = TransitionAlpha;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                                SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,
+                                BlendState.NonPremultiplied);
             spriteBatch.Draw(ScreenManager.BlankTexture, fullscreen,
                                 new Color(Color.White.R, Color.White.G,
                                             Color.White.B, fade));
@@ -258,8 +258,8 @@ namespace AvatarCashDash
             spriteBatch.End();
 
             ScreenManager.RunningDude.Draw(gameTime, false);
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                                SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,
+                                BlendState.NonPremultiplied);
 
             ScreenManager.TickerTape.Draw(gameTime,ref spriteBatch);
             spriteBatch.End();

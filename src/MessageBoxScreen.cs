@@ -183,10 +183,10 @@ namespace AvatarCashDash
 
       // Alpha follows the screen's transition, so frame and message fade in and out together. The
       // button icons and labels drawn below use full white and do not fade.
-      Color color = new Color(255, 255, 255, TransitionAlpha);
+      Color color = new Color(255, 255, 255, (int)TransitionAlpha);
 
       //start sprite batch, draw and stop
-      spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+      spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
       //  Draws the dialog box itself
       spriteBatch.Draw(gradientTexture, backgroundRectangle, color);

@@ -279,7 +279,7 @@ namespace AvatarCashDash
 
             byte fade = TransitionAlpha;
             
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             //draw the blank texture first
             spriteBatch.Draw(ScreenManager.BlankTexture, fullscreen,
@@ -304,7 +304,7 @@ namespace AvatarCashDash
             
             ScreenManager.RunningDude.Draw(gameTime, false);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             ScreenManager.TickerTape.Draw(gameTime, ref spriteBatch);
 

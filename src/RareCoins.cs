@@ -395,7 +395,7 @@ namespace AvatarCashDash
                 {
                     CheckCollisions(ref player);
 
-                    if (aiPlayers[i].CurrentAction == AvatarDude.Action.Walking)
+                    if (aiPlayers[i].CurrentAction == AIActions.Collect)
                     {
                         if (ScreenManager.Coins.Count > 0)
                         {
@@ -570,13 +570,13 @@ namespace AvatarCashDash
                 {
                     switch (t.Tree)
                     {
-                        case TreeType.Tree1:
+                        case 0:
                             DrawModel(ScreenManager.Tree1, t.Position + cluster);
                             break;
-                        case TreeType.Tree2:
+                        case 1:
                             DrawModel(ScreenManager.Tree2, t.Position + cluster);
                             break;
-                        case TreeType.Tree3:
+                        case 2:
                             DrawModel(ScreenManager.Tree3, t.Position + cluster);
                             break;
                         default:
@@ -604,7 +604,7 @@ namespace AvatarCashDash
 
             
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             for (int i = 0; i < playerScores.Count; i++)
             {

@@ -22,28 +22,26 @@ namespace AvatarCashDash
         {
             PresentationParameters pp = graphics.PresentationParameters;
 
-            RenderTarget = new RenderTarget2D(graphics, SCORECARDIMAGEWIDTH, SCORECARDIMAGEHEIGHT,1, SurfaceFormat.Color, pp.MultiSampleType, pp.MultiSampleQuality);
+            RenderTarget = new RenderTarget2D(graphics, SCORECARDIMAGEWIDTH, SCORECARDIMAGEHEIGHT, false, SurfaceFormat.Color, DepthFormat.None, pp.MultiSampleCount, RenderTargetUsage.DiscardContents);
             font = content.Load<SpriteFont>(@"Assets\fonts\calibri22");
         }
 
         public void Update(GameTime gameTime,GraphicsDevice graphics, SpriteBatch spriteBatch, AvatarDude dude)
         {
-            graphics.RenderState.AlphaBlendEnable = true;
-            graphics.RenderState.SourceBlend = Blend.SourceAlpha;
-            graphics.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
+            graphics.BlendState = BlendState.NonPremultiplied;
 
-            graphics.SetRenderTarget(0, RenderTarget);
-            graphics.Clear(Color.TransparentBlack);
+            graphics.SetRenderTarget(RenderTarget);
+            graphics.Clear(Color.Transparent);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(dude.GamerPic, Vector2.Zero, Color.White);
             spriteBatch.DrawString(font, dude.Cash.ToString(), new Vector2(0f, dude.GamerPic.Height), Color.White);
 
             spriteBatch.End();
 
-            graphics.SetRenderTarget(0, null);
-            CurrentFrame = RenderTarget.GetTexture();
+            graphics.SetRenderTarget(null);
+            CurrentFrame = RenderTarget;
         }
     }
 }

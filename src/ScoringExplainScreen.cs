@@ -168,8 +168,8 @@ namespace AvatarCashDash
 
             byte fade = TransitionAlpha;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred,
-                                                            SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred,
+                                                            BlendState.NonPremultiplied);
 
             // Text starts at the top-left of the title-safe area and is not wrapped, so the line
             // breaks in scoringText alone decide where each line ends.

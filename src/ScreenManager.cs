@@ -377,8 +377,8 @@ namespace AvatarCashDash
             coinModel.Scale = 0.25f;
 
             CustomAnimationData = new CustomAvatarAnimation.CustomAvatarAnimationData[2];
-            CustomAnimationData[(int)AnimationType.Run] = content.Load<CustomAvatarAnimationData>("Assets\\avataranimations\\Run");
-            CustomAnimationData[(int)AnimationType.CustomAnimation] = content.Load<CustomAvatarAnimationData>("Assets\\avataranimations\\Faint");
+            CustomAnimationData[1] = content.Load<CustomAvatarAnimationData>("Assets\\avataranimations\\Run");
+            CustomAnimationData[0] = content.Load<CustomAvatarAnimationData>("Assets\\avataranimations\\Faint");
 
             //cache the viewport
             origViewport = graphics.GraphicsDevice.Viewport;
@@ -436,8 +436,8 @@ namespace AvatarCashDash
                 if (avatarDude == null)
                     avatarDude = AvatarDescription.CreateRandom().Description;
                 RunningDude = new AvatarDude("Running Dude", Vector3.Zero, new AvatarDescription(avatarDude));
-                RunningDude.CustomAnimations[(int)AnimationType.Run] = new CustomAvatarAnimationPlayer(CustomAnimationData[(int)AnimationType.Run].Name, CustomAnimationData[(int)AnimationType.Run].Length, CustomAnimationData[(int)AnimationType.Run].Keyframes);
-                RunningDude.CustomAnimations[(int)AnimationType.CustomAnimation] = new CustomAvatarAnimationPlayer(CustomAnimationData[(int)AnimationType.CustomAnimation].Name, CustomAnimationData[(int)AnimationType.CustomAnimation].Length, CustomAnimationData[(int)AnimationType.CustomAnimation].Keyframes);
+                RunningDude.CustomAnimations[1] = new CustomAvatarAnimationPlayer(CustomAnimationData[1].Name, CustomAnimationData[1].Length, CustomAnimationData[1].Keyframes);
+                RunningDude.CustomAnimations[0] = new CustomAvatarAnimationPlayer(CustomAnimationData[0].Name, CustomAnimationData[0].Length, CustomAnimationData[0].Keyframes);
                 RunningDude.Scale = 1.0f;
                 RunningDude.CurrentType = AnimationType.Run;
                 RunningDude.Renderer.LightDirection = new Vector3(0, 0, 0);
@@ -514,7 +514,7 @@ namespace AvatarCashDash
 
             if (Guide.IsTrialMode && (int)(TRIALTIME - ElapsedTrialTime) >= 0)
             {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
                 String trialLeft = String.Format("Trial Left: {0}(s)", (int)(TRIALTIME - ElapsedTrialTime));
                 Vector2 size = new Vector2(ViewPort.TitleSafeArea.X + ViewPort.TitleSafeArea.Width - font.MeasureString(trialLeft).X,
                                             ViewPort.TitleSafeArea.Y);
@@ -608,10 +608,10 @@ namespace AvatarCashDash
         {
             Viewport viewport = GraphicsDevice.Viewport;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             spriteBatch.Draw(blankTexture, new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, alpha));
 
             spriteBatch.End();
         }

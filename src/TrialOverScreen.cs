@@ -161,12 +161,12 @@ namespace AvatarCashDash
             Rectangle fullscreen = new Rectangle(0, 0, viewport.Width, viewport.Height);
             byte fade = TransitionAlpha;
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-            spriteBatch.Draw(ScreenManager.ScrollingBackgroundTex, fullscreen, new Color(255, 255, 255, fade));
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
+            spriteBatch.Draw(ScreenManager.ScrollingBackgroundTex, fullscreen, new Color(255, 255, 255, (int)fade));
 
             float scale = .5f;
             Vector2 position = new Vector2((ScreenManager.ViewPort.Width / 2) - (ScreenManager.ACDLogo.Width / 2) * scale, ScreenManager.ViewPort.TitleSafeArea.Y);
-            spriteBatch.Draw(ScreenManager.ACDLogo, position, null, new Color(255, 255, 255, fade), 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
+            spriteBatch.Draw(ScreenManager.ACDLogo, position, null, new Color(255, 255, 255, (int)fade), 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
 
             String trialOver = "Thanks for playing, but your trial period of 5 minutes is now over.";
             position.X = (ScreenManager.ViewPort.Width / 2) - (ScreenManager.Font.MeasureString(trialOver).X / 2);

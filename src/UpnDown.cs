@@ -442,7 +442,7 @@ namespace AvatarCashDash
                 {
                     CheckCollisions(ref tempAI);
 
-                    if (aiPlayers[i].CurrentAction == CurrentActionType.Idle
+                    if (aiPlayers[i].CurrentAction == AIActions.Collect
                         && ScreenManager.Coins.Count > 0)
                     {
                         if (Vector3.Distance(aiPlayers[i].Position, aiPlayers[i].Target) < 0.05f
@@ -653,7 +653,7 @@ namespace AvatarCashDash
             }
 
             // Draw the UI
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw the players and their scores
             for (int i = 0; i < playerScores.Count; i++)

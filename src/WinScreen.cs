@@ -572,7 +572,7 @@ namespace AvatarCashDash
             }
             DrawAI(gameTime);
 
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.SaveState);
+            spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
             if (tickerTape.IsRunning)
             {
                 elapsedPressADelay += (float)gameTime.ElapsedGameTime.TotalSeconds;
