@@ -63,6 +63,8 @@ namespace AvatarCashDash
             graphics.PreferredBackBufferHeight = 720;
 
             graphics.PreferMultiSampling = true;
+            // MonoGame asks for 32 samples, more than most devices have; the Xbox 360 used 4.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
 
             graphics.ApplyChanges();
 

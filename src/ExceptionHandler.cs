@@ -28,6 +28,8 @@ namespace AvatarCashDash
             graphics.PreferredBackBufferWidth = 1280;
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferMultiSampling = true;  // Turn on anti-aliasing
+            // MonoGame asks for 32 samples, more than most devices have; the Xbox 360 used 4.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             graphics.ApplyChanges();
             Content.RootDirectory = "Content";
         }
