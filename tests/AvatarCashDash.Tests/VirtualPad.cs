@@ -28,6 +28,7 @@ namespace AvatarCashDash.Tests
         [DllImport(Sdl)] static extern IntPtr SDL_JoystickOpen(int deviceIndex);
         [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
         [DllImport(Sdl)] static extern int SDL_JoystickSetVirtualAxis(IntPtr joystick, int axis, short value);
+        [DllImport(Sdl)] static extern void SDL_JoystickUpdate();
 
         readonly IntPtr joystick;
 
@@ -51,6 +52,8 @@ namespace AvatarCashDash.Tests
         public void Set(PadButton button, bool down)
         {
             SDL_JoystickSetVirtualButton(joystick, (int)button, (byte)(down ? 1 : 0));
+            // Game.RunOneFrame pumps no SDL events, so the new state is read in here.
+            SDL_JoystickUpdate();
         }
 
         /// <summary>
@@ -62,6 +65,7 @@ namespace AvatarCashDash.Tests
             if (axis >= PadAxis.LeftTrigger)
                 value = value * 2 - 1;
             SDL_JoystickSetVirtualAxis(joystick, (int)axis, (short)(value * short.MaxValue));
+            SDL_JoystickUpdate();
         }
     }
 }

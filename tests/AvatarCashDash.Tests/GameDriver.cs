@@ -1,0 +1,78 @@
+// Test helper: runs the real game in-process, one frame at a time, with a virtual controller.
+using System;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+
+namespace AvatarCashDash.Tests
+{
+    public sealed class GameDriver : IDisposable
+    {
+        public readonly AvatarQuizGame Game;
+        public readonly VirtualPad Pad;
+
+        public GameDriver()
+        {
+            Game = new AvatarQuizGame();
+            Pad = new VirtualPad();
+            Step();
+        }
+
+        public ScreenManager Screens
+        {
+            get { return Game.Components.OfType<ScreenManager>().Single(); }
+        }
+
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Runs the screens' game time forward faster than real time, in steps of stepSeconds,
+        /// drawing one real frame after each step.
+        /// </summary>
+        public void Advance(double seconds, double stepSeconds = 0.1)
+        {
+            TimeSpan step = TimeSpan.FromSeconds(stepSeconds);
+            for (double done = 0; done < seconds; done += stepSeconds)
+            {
+                Screens.Update(new GameTime(TimeSpan.FromSeconds(done), step));
+                Step();
+            }
+        }
+
+        /// <summary>
+        /// Holds the button down for a few frames, then lets go for a few.
+        /// </summary>
+        public void Press(PadButton button)
+        {
+            Pad.Set(button, true);
+            Step(3);
+            Pad.Set(button, false);
+            Step(3);
+        }
+
+        /// <summary>
+        /// Steps until a screen of type T is on top and active; fails after maxFrames.
+        /// </summary>
+        public T WaitFor<T>(int maxFrames = 600) where T : GameScreen
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                GameScreen top = Screens.GetScreens().LastOrDefault();
+                if (top is T && top.ScreenState == ScreenState.Active)
+                    return (T)top;
+                Step();
+            }
+            throw new TimeoutException(typeof(T).Name + " did not come up; screens: " +
+                string.Join(", ", Screens.GetScreens().Select(s => s.GetType().Name + " " + s.ScreenState)));
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+        }
+    }
+}
