@@ -97,6 +97,9 @@ namespace AvatarCashDash
             }
             catch (Exception exception)
             {
+                // MonoGame queues a disposed game's GL context for deletion in the next game's run loop, after SDL has
+                // restarted, which crashes; drop it now while SDL is shut down (SDL then ignores the deletion).
+                typeof(GraphicsDevice).GetMethod("DisposeContexts", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).Invoke(null, null);
                 using (ExceptionHandler handler = new ExceptionHandler(exception))
                 {
                     handler.Run();
