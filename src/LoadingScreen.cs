@@ -234,10 +234,10 @@ namespace AvatarCashDash
                 message += new string('.', loadingAnimationPhase);
 
                 // The coin is drawn before the sprite batch begins, so the text lies on top of it.
+                ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+                ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
                 DrawModel(ScreenManager.CoinModel);
 
-                // SaveState makes End restore the device state that SpriteBatch changed, so the
-                // coin's 3D render state is left as it was.
                 spriteBatch.Begin(SpriteSortMode.Deferred,
                                                               BlendState.NonPremultiplied);
 

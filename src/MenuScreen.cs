@@ -264,6 +264,8 @@ namespace AvatarCashDash
             ScreenManager.TickerTape.Draw(gameTime,ref spriteBatch);
             spriteBatch.End();
 
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
             foreach (DroppingCoin dc in droppingCoins)
                 DrawCoin(dc);
 
