@@ -1,7 +1,10 @@
 // Test helper: runs the real game in-process, one frame at a time, with a virtual controller.
 using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 
 namespace AvatarCashDash.Tests
@@ -73,6 +76,30 @@ namespace AvatarCashDash.Tests
         public void Dispose()
         {
             Game.Dispose();
+        }
+
+        /// <summary>
+        /// True once the game has called Game.Exit(): RunOneFrame runs no loop that could end, so
+        /// the request is read from MonoGame's SDL platform.
+        /// </summary>
+        public bool ExitRequested
+        {
+            get
+            {
+                object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
+            }
+        }
+
+        /// <summary>
+        /// Signs out the stand-in's profiles and drops the SignedIn/SignedOut handlers that screens of
+        /// earlier games in this process left behind (their devices are gone), so a sign-in starts afresh.
+        /// </summary>
+        public static void ForgetEarlierGames()
+        {
+            ((IList)typeof(Gamer).GetField("signedInGamers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+            typeof(SignedInGamer).GetField("SignedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(SignedInGamer).GetField("SignedOut", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
     }
 }
