@@ -117,6 +117,8 @@ namespace AvatarCashDash
                 status = cross;
             }
 
+            graphics.DepthStencilState = DepthStencilState.Default;
+            graphics.BlendState = BlendState.Opaque;
             // Draw a 3D model next to the avatar to indicate their ready/not ready state
             Matrix[] bones = new Matrix[status.Bones.Count];
             status.CopyAbsoluteBoneTransformsTo(bones);

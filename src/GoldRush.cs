@@ -229,7 +229,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Happy Boy Theme")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.ThemeMusic)
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
@@ -264,7 +264,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
@@ -555,6 +555,8 @@ namespace AvatarCashDash
         public override void Draw(GameTime gameTime)
         {
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.CornflowerBlue, 0, 0);
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             #region Static models
             DrawModel(ScreenManager.Floor);

@@ -97,7 +97,7 @@ namespace AvatarCashDash
             }
             else
             {
-                if (MediaPlayer.Queue.ActiveSong.Name == "Assets\\Audio\\Wavs\\Happy Boy Theme")
+                if (MediaPlayer.Queue.ActiveSong == ScreenManager.ThemeMusic)
                 {
                     MediaPlayer.Play(ScreenManager.InGameMusic);
                 }
@@ -156,7 +156,7 @@ namespace AvatarCashDash
             }
             else
             {
-                if (MediaPlayer.Queue.ActiveSong.Name == "Assets\\Audio\\Wavs\\Corncob")
+                if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
                 {
                     MediaPlayer.Play(ScreenManager.ThemeMusic);
                 }
@@ -310,6 +310,8 @@ namespace AvatarCashDash
 
             spriteBatch.End();
 
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
             foreach (DroppingCoin dc in droppingCoins)
             {
                 DrawCoin(dc);

@@ -129,7 +129,7 @@ namespace AvatarCashDash
             ScreenManager.SoundBank.PlayCue("winner");
             if (MediaPlayer.Queue.ActiveSong != null)
             {
-                if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+                if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
                 {
                     MediaPlayer.Pause();
                 }
@@ -150,7 +150,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
@@ -185,10 +185,15 @@ namespace AvatarCashDash
                     playerScores.Add(new PlayerScore(aiPlayers[i].GamerTag, PlayerScore.PlayerTypes.AI, aiPlayers[i].Cash));
                 }
                 playerScores.Sort();
-                int currentPlace = 1;
-                int currentScore = 0;
+                int currentPlace = 0;
+                int currentScore = int.MinValue;
                 foreach (PlayerScore score in playerScores)
                 {
+                    if (score.Score != currentScore)
+                    {
+                        currentScore = score.Score;
+                        currentPlace++;
+                    }
                     PlayerScore pScore = new PlayerScore(score.Player, score.PlayerType, score.Score);
                     switch (currentPlace)
                     {
@@ -200,11 +205,6 @@ namespace AvatarCashDash
                     pScore.CurrentPlace = currentPlace;
                     score.CurrentPlace = currentPlace;
                     ScreenManager.PlayerScores.AddScore(pScore);
-                    if (score.Score != currentScore)
-                    {
-                        currentScore = score.Score;
-                        currentPlace++;
-                    }
                 }
                 placingDone = true;
             }
@@ -504,6 +504,8 @@ namespace AvatarCashDash
         public override void Draw(GameTime gameTime)
         {
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.CornflowerBlue, 0, 0);
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             DrawModel(ScreenManager.Floor);
             DrawModel(ScreenManager.BackGround);

@@ -74,5 +74,22 @@ namespace AvatarCashDash.Tests
         {
             Game.Dispose();
         }
+
+        /// <summary>
+        /// Extra controllers, for PlayerIndex.Two on.
+        /// </summary>
+        public VirtualPad[] MorePads = new VirtualPad[0];
+
+        /// <summary>
+        /// Starts the game with extra controllers; they are attached before the first frame,
+        /// the only time MonoGame reads SDL's device events.
+        /// </summary>
+        public GameDriver(int morePads)
+        {
+            Game = new AvatarQuizGame();
+            Pad = new VirtualPad();
+            MorePads = Enumerable.Range(0, morePads).Select(i => new VirtualPad()).ToArray();
+            Step();
+        }
     }
 }
