@@ -230,7 +230,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == "Assets\\Audio\\Wavs\\Happy Boy Theme")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.ThemeMusic)
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
@@ -261,7 +261,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == "Assets\\Audio\\Wavs\\Corncob")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
@@ -274,7 +274,7 @@ namespace AvatarCashDash
 
             if (!ScreenManager.ScoringExplained && !ScreenManager.ScoringActive)
             {
-                ScreenManager.AddScreen(new ScoringExplainScreen(LoginScreen.GameType.NotUsed), null);
+                ScreenManager.AddScreen(new ScoringExplainScreen(LoginScreen.GameType.RareCoins), null);
                 ScreenManager.ScoringActive = true;
             }
 
@@ -533,6 +533,8 @@ namespace AvatarCashDash
         {
             // This game has a blue background. Why? Because!
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.CornflowerBlue, 0, 0);
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             DrawModel(ScreenManager.Floor);
             DrawModel(ScreenManager.BackGround);

@@ -261,7 +261,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Happy Boy Theme")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.ThemeMusic)
             {
                 MediaPlayer.Play(ScreenManager.InGameMusic);
             }
@@ -289,7 +289,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
@@ -566,6 +566,8 @@ namespace AvatarCashDash
         public override void Draw(GameTime gameTime)
         {
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.CornflowerBlue, 0, 0);
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
             
             // Draw the scene
             DrawModel(ScreenManager.Floor);

@@ -802,6 +802,7 @@ namespace AvatarCashDash
             int[] digits = new int[num.ToString().Length];
             for (int i = 0; i < num.ToString().Length; i++)
             {
+                if (num.ToString()[i] == '-') { position.X += 5; continue; }
                 digits[i] = int.Parse(num.ToString().Substring(i, 1));
                 Matrix[] transforms = new Matrix[ScreenManager.Numbers[digits[i]].Bones.Count];
                 ScreenManager.Numbers[digits[i]].CopyAbsoluteBoneTransformsTo(transforms);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -14,14 +15,22 @@ namespace AvatarCashDash.Tests
     static class Rounds
     {
         /// <summary>
-        /// Profiles live in the stand-in's statics, so each game starts with nobody signed in and no
-        /// lobby of an earlier game listening. A variable time step runs one update per frame, so
-        /// slow software-rendered frames do not pile up catch-up updates.
+        /// Profiles live in the stand-in's statics, for the whole test process: this signs everyone
+        /// out and drops the lobbies of earlier games from SignedIn.
         /// </summary>
-        public static GameDriver NewGame(int morePads = 0)
+        public static void SignOutEveryone()
         {
             ((List<SignedInGamer>)typeof(Gamer).GetField("signedInGamers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             typeof(SignedInGamer).GetField("SignedIn", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
+        /// <summary>
+        /// A new game with nobody signed in. A variable time step runs one update per frame, so slow
+        /// software-rendered frames do not pile up catch-up updates.
+        /// </summary>
+        public static GameDriver NewGame(int morePads = 0)
+        {
+            SignOutEveryone();
             GameDriver driver = new GameDriver(morePads);
             driver.Game.IsFixedTimeStep = false;
             return driver;
@@ -81,8 +90,13 @@ namespace AvatarCashDash.Tests
         }
     }
 
-    public class GoldRushTests
+    public class GoldRushTests : IDisposable
     {
+        public void Dispose()
+        {
+            Rounds.SignOutEveryone();
+        }
+
         static void Press(GameDriver d, VirtualPad pad, PadButton button)
         {
             pad.Set(button, true);

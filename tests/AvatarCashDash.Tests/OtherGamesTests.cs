@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Media;
+using Xunit;
+
+namespace AvatarCashDash.Tests
+{
+    public class OtherGamesTests : IDisposable
+    {
+        public void Dispose()
+        {
+            Rounds.SignOutEveryone();
+        }
+
+        [Fact]
+        public void RareCoinsPlaysWithItsOwnRulesCardToTheResults()
+        {
+            using (GameDriver d = Rounds.NewGame())
+            {
+                ScoringExplainScreen card = Rounds.Start(d, 1);
+                string rules = (string)typeof(ScoringExplainScreen).GetField("scoringText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(card);
+                Assert.Contains("Gold coins will appear randomly in the park.", rules);
+                d.Press(PadButton.A);
+                d.WaitFor<RareCoins>();
+                Assert.Same(d.Screens.InGameMusic, MediaPlayer.Queue.ActiveSong);
+                d.Advance(5.5, 0.5);
+                Assert.Equal(5, d.Screens.Coins.Count);
+                d.Advance(45, 0.5);
+                Assert.IsType<RareCoins>(d.Screens.GetScreens().Last());
+                d.Advance(15, 0.5);
+                d.WaitFor<WinScreen>();
+                Assert.Contains(d.Screens.PlayerScores.Scores, s => s.PlayerType == PlayerScore.PlayerTypes.AI && s.Score > 0);
+            }
+        }
+
+        [Fact]
+        public void ACollectedRareCoinIsWorthAHundredAndAnotherAppears()
+        {
+            using (GameDriver d = Rounds.NewGame())
+            {
+                d.Screens.GameSettings.AIActive = false;
+                AvatarDude dude = Rounds.Play<RareCoins>(d, 1);
+                CoinStats coin = d.Screens.Coins[0];
+                coin.Position = new Vector3(dude.Position.X, coin.Position.Y, dude.Position.Z);
+                d.Screens.Update(new GameTime());
+                Assert.Equal(100, dude.Cash);
+                Assert.Equal(4, d.Screens.Coins.Count);
+                d.Screens.Update(new GameTime());
+                Assert.Equal(5, d.Screens.Coins.Count);
+                Assert.DoesNotContain(coin, d.Screens.Coins);
+            }
+        }
+
+        [Fact]
+        public void UpnDownPlaysToTheResultsWithAPlayerBelowZero()
+        {
+            Guide.IsTrialMode = false;
+            try
+            {
+                using (GameDriver d = Rounds.NewGame())
+                {
+                    AvatarDude dude = Rounds.Play<UpnDown>(d, 2);
+                    Assert.Same(d.Screens.InGameMusic, MediaPlayer.Queue.ActiveSong);
+                    Assert.DoesNotContain(Rounds.DropOn(d, d.Screens.RCoins, dude), d.Screens.RCoins);
+                    Assert.Equal(-100, dude.Cash);
+                    Rounds.DropOn(d, d.Screens.Coins, dude);
+                    Assert.Equal(0, dude.Cash);
+                    Rounds.DropOn(d, d.Screens.RCoins, dude);
+                    Assert.Equal(-100, dude.Cash);
+
+                    d.Screens.Coins.Clear();
+                    d.WaitFor<WinScreen>();
+                    d.Advance(4, 0.25);
+                    d.Step(3);
+                    Assert.Equal(-100, d.Screens.PlayerScores.GetScore("Player One").Score);
+                }
+            }
+            finally
+            {
+                Guide.IsTrialMode = true;
+            }
+        }
+    }
+}
