@@ -129,7 +129,7 @@ namespace AvatarCashDash
             ScreenManager.SoundBank.PlayCue("winner");
             if (MediaPlayer.Queue.ActiveSong != null)
             {
-                if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+                if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
                 {
                     MediaPlayer.Pause();
                 }
@@ -150,7 +150,7 @@ namespace AvatarCashDash
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
-            else if (MediaPlayer.Queue.ActiveSong.Name == @"Assets\Audio\Wavs\Corncob")
+            else if (MediaPlayer.Queue.ActiveSong == ScreenManager.InGameMusic)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);
             }
@@ -185,10 +185,15 @@ namespace AvatarCashDash
                     playerScores.Add(new PlayerScore(aiPlayers[i].GamerTag, PlayerScore.PlayerTypes.AI, aiPlayers[i].Cash));
                 }
                 playerScores.Sort();
-                int currentPlace = 1;
-                int currentScore = 0;
+                int currentPlace = 0;
+                int currentScore = int.MinValue;
                 foreach (PlayerScore score in playerScores)
                 {
+                    if (score.Score != currentScore)
+                    {
+                        currentScore = score.Score;
+                        currentPlace++;
+                    }
                     PlayerScore pScore = new PlayerScore(score.Player, score.PlayerType, score.Score);
                     switch (currentPlace)
                     {
@@ -200,11 +205,6 @@ namespace AvatarCashDash
                     pScore.CurrentPlace = currentPlace;
                     score.CurrentPlace = currentPlace;
                     ScreenManager.PlayerScores.AddScore(pScore);
-                    if (score.Score != currentScore)
-                    {
-                        currentScore = score.Score;
-                        currentPlace++;
-                    }
                 }
                 placingDone = true;
             }
@@ -504,6 +504,8 @@ namespace AvatarCashDash
         public override void Draw(GameTime gameTime)
         {
             ScreenManager.GraphicsDevice.Clear(ClearOptions.Target, Color.CornflowerBlue, 0, 0);
+            ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
+            ScreenManager.GraphicsDevice.BlendState = BlendState.Opaque;
 
             DrawModel(ScreenManager.Floor);
             DrawModel(ScreenManager.BackGround);
@@ -800,10 +802,12 @@ namespace AvatarCashDash
             int[] digits = new int[num.ToString().Length];
             for (int i = 0; i < num.ToString().Length; i++)
             {
-                digits[i] = int.Parse(num.ToString().Substring(i, 1));
+                // There is no minus model: a minus is the digit 1 laid on its side.
+                bool minus = num.ToString()[i] == '-';
+                digits[i] = minus ? 1 : int.Parse(num.ToString().Substring(i, 1));
                 Matrix[] transforms = new Matrix[ScreenManager.Numbers[digits[i]].Bones.Count];
                 ScreenManager.Numbers[digits[i]].CopyAbsoluteBoneTransformsTo(transforms);
-                DrawModel(transforms, ScreenManager.Numbers[digits[i]],Vector3.Zero, position, 0.06f);
+                DrawModel(transforms, ScreenManager.Numbers[digits[i]], minus ? new Vector3(0, 0, MathHelper.PiOver2) : Vector3.Zero, position, 0.06f);
                 position.X += 5;
             }
         }

@@ -36,11 +36,9 @@ namespace AvatarCashDash.Tests
                 Assert.True((bool)showCannotSend.GetValue(handler));
 
                 // Game.Exit under RunOneFrame only tells the platform to leave its run loop.
-                object platform = typeof(Game).GetField("Platform", Private).GetValue(handler);
-                FieldInfo isExiting = platform.GetType().GetField("_isExiting", Private);
-                Assert.Equal(0, (int)isExiting.GetValue(platform));
+                Assert.False(GameDriver.ExitRequested(handler));
                 Press(handler, pad, PadButton.B);
-                Assert.True((int)isExiting.GetValue(platform) > 0);
+                Assert.True(GameDriver.ExitRequested(handler));
             }
         }
     }

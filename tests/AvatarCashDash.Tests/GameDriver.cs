@@ -14,10 +14,20 @@ namespace AvatarCashDash.Tests
         public readonly AvatarQuizGame Game;
         public readonly VirtualPad Pad;
 
-        public GameDriver()
+        /// <summary>
+        /// Extra controllers, for PlayerIndex.Two on.
+        /// </summary>
+        public readonly VirtualPad[] MorePads;
+
+        /// <summary>
+        /// Starts the game; extra controllers are attached before the first frame, the only time
+        /// MonoGame reads SDL's device events.
+        /// </summary>
+        public GameDriver(int morePads = 0)
         {
             Game = new AvatarQuizGame();
             Pad = new VirtualPad();
+            MorePads = Enumerable.Range(0, morePads).Select(i => new VirtualPad()).ToArray();
             Step();
         }
 
@@ -82,13 +92,10 @@ namespace AvatarCashDash.Tests
         /// True once the game has called Game.Exit(): RunOneFrame runs no loop that could end, so
         /// the request is read from MonoGame's SDL platform.
         /// </summary>
-        public bool ExitRequested
+        public static bool ExitRequested(Game game)
         {
-            get
-            {
-                object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
-                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
-            }
+            object platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
         }
 
         /// <summary>

@@ -188,7 +188,7 @@ namespace AvatarCashDash.Tests
                 driver.Press(PadButton.A);
                 Assert.True(driver.Screens.TrialOver);
                 driver.WaitFor<TrialOverScreen>();
-                Assert.False(driver.ExitRequested);
+                Assert.False(GameDriver.ExitRequested(driver.Game));
             }
         }
 
@@ -241,7 +241,7 @@ namespace AvatarCashDash.Tests
                     driver.Press(PadButton.B);
                     driver.WaitFor<MessageBoxScreen>();
                     driver.Press(PadButton.A);
-                    Assert.True(driver.ExitRequested);
+                    Assert.True(GameDriver.ExitRequested(driver.Game));
                     Assert.DoesNotContain(driver.Screens.GetScreens(), s => s is LoadingScreen || s is TrialOverScreen);
                 }
             }

@@ -34,9 +34,9 @@ namespace AvatarCashDash.Tests
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
                 driver.Pull(PadAxis.RightTrigger);
                 Assert.Equal(AnimationType.Faint, driver.Screens.RunningDude.CurrentType);
-                Assert.False(driver.ExitRequested);
+                Assert.False(GameDriver.ExitRequested(driver.Game));
                 driver.Press(PadButton.X);
-                Assert.True(driver.ExitRequested);
+                Assert.True(GameDriver.ExitRequested(driver.Game));
             }
         }
 
