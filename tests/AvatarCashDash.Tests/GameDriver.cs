@@ -57,13 +57,14 @@ namespace AvatarCashDash.Tests
         }
 
         /// <summary>
-        /// Holds the button down for a few frames, then lets go for a few.
+        /// Holds the button down for a few frames, then lets go for a few (on pad one unless another is given).
         /// </summary>
-        public void Press(PadButton button)
+        public void Press(PadButton button, VirtualPad pad = null)
         {
-            Pad.Set(button, true);
+            pad = pad ?? Pad;
+            pad.Set(button, true);
             Step(3);
-            Pad.Set(button, false);
+            pad.Set(button, false);
             Step(3);
         }
 

@@ -87,14 +87,6 @@ namespace AvatarCashDash.Tests
             GameDriver.ForgetEarlierGames();
         }
 
-        static void Press(GameDriver d, VirtualPad pad, PadButton button)
-        {
-            pad.Set(button, true);
-            d.Step(3);
-            pad.Set(button, false);
-            d.Step(3);
-        }
-
         [Fact]
         public void LobbySignsInReadiesAsksAndStartsWithTheReadyPlayersAndComputerPlayers()
         {
@@ -114,7 +106,7 @@ namespace AvatarCashDash.Tests
                 Assert.Same(lobby, d.Screens.GetScreens().Last());
 
                 d.Press(PadButton.A);
-                Press(d, d.MorePads[0], PadButton.A);
+                d.Press(PadButton.A, d.MorePads[0]);
                 Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.Two]);
                 d.Press(PadButton.Start);
                 d.WaitFor<MessageBoxScreen>();
