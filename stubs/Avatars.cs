@@ -195,16 +195,7 @@ namespace Microsoft.Xna.Framework.GamerServices
         /// </summary>
         public void Update(TimeSpan elapsedAnimationTime, bool loop)
         {
-            TimeSpan position = CurrentPosition + elapsedAnimationTime;
-            if (loop)
-            {
-                position = TimeSpan.FromTicks(((position.Ticks % Length.Ticks) + Length.Ticks) % Length.Ticks);
-            }
-            else if (position > Length)
-            {
-                position = Length;
-            }
-            CurrentPosition = position;
+            CurrentPosition = Stubs.AnimationClock.Advance(CurrentPosition, elapsedAnimationTime, Length, loop);
         }
 
         static TimeSpan PresetLength(AvatarAnimationPreset preset)

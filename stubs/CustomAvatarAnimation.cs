@@ -95,20 +95,7 @@ namespace CustomAvatarAnimation
 
         public void Update(TimeSpan elapsedAnimationTime, bool loop)
         {
-            TimeSpan position = CurrentPosition + elapsedAnimationTime;
-            if (Length <= TimeSpan.Zero)
-            {
-                position = TimeSpan.Zero;
-            }
-            else if (loop)
-            {
-                position = TimeSpan.FromTicks(((position.Ticks % Length.Ticks) + Length.Ticks) % Length.Ticks);
-            }
-            else if (position > Length)
-            {
-                position = Length;
-            }
-            CurrentPosition = position;
+            CurrentPosition = Stubs.AnimationClock.Advance(CurrentPosition, elapsedAnimationTime, Length, loop);
 
             for (int i = 0; i < BoneCount; i++)
             {
