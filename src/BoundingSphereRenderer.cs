@@ -1,6 +1,6 @@
 /*
  * Debug helper for drawing bounding spheres as three wire circles, one around each axis.
- * InitializeGraphics builds the shared effect and the circle vertices once per device.
+ * InitializeGraphics builds the circle vertices once per device.
  */
 using System;
 using Microsoft.Xna.Framework;
@@ -11,20 +11,12 @@ namespace AvatarCashDash
     public static class BoundingSphereRenderer
     {
         static VertexBuffer vertexBuffer;
-        static BasicEffect effect;
-        static int lineCount;
 
         /// <summary>
         /// Builds the circle vertices; sphereResolution is the number of points on each circle.
         /// </summary>
         public static void InitializeGraphics(GraphicsDevice graphicsDevice, int sphereResolution)
         {
-            lineCount = sphereResolution;
-
-            effect = new BasicEffect(graphicsDevice);
-            effect.LightingEnabled = false;
-            effect.VertexColorEnabled = false;
-
             VertexPositionColor[] vertices = new VertexPositionColor[(sphereResolution + 1) * 3];
             float step = MathHelper.TwoPi / sphereResolution;
             int index = 0;
