@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
@@ -66,6 +65,19 @@ namespace AvatarCashDash.Tests
             d.WaitFor<T>();
             d.Advance(5.5, 0.5);
             return (AvatarDude)Gamer.SignedInGamers[PlayerIndex.One].Tag;
+        }
+
+        /// <summary>
+        /// Runs the round for stillOn seconds, checks it is still on, runs it off seconds more and
+        /// checks the results came up with a computer player who collected.
+        /// </summary>
+        public static void RunOutTheClock<T>(GameDriver d, double stillOn, double off, double step) where T : GameScreen
+        {
+            d.Advance(stillOn, step);
+            Assert.IsType<T>(d.Screens.GetScreens().Last());
+            d.Advance(off, step);
+            d.WaitFor<WinScreen>();
+            Assert.Contains(d.Screens.PlayerScores.Scores, s => s.PlayerType == PlayerScore.PlayerTypes.AI && s.Score > 0);
         }
 
         /// <summary>
@@ -168,11 +180,7 @@ namespace AvatarCashDash.Tests
                 d.Pad.Set(PadAxis.LeftX, 0);
                 Assert.True(dude.Position.X > start.X);
 
-                d.Advance(54, 1);
-                Assert.IsType<GoldRush>(d.Screens.GetScreens().Last());
-                d.Advance(6, 1);
-                d.WaitFor<WinScreen>();
-                Assert.Contains(d.Screens.PlayerScores.Scores, s => s.PlayerType == PlayerScore.PlayerTypes.AI && s.Score > 0);
+                Rounds.RunOutTheClock<GoldRush>(d, 54, 6, 1);
             }
         }
 

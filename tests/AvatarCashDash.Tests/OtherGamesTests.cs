@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Media;
@@ -21,18 +19,13 @@ namespace AvatarCashDash.Tests
             using (GameDriver d = Rounds.NewGame())
             {
                 ScoringExplainScreen card = Rounds.Start(d, 1);
-                string rules = (string)typeof(ScoringExplainScreen).GetField("scoringText", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(card);
-                Assert.Contains("Gold coins will appear randomly in the park.", rules);
+                Assert.Contains("Gold coins will appear randomly in the park.", MenuDriving.Field<string>(card, "scoringText"));
                 d.Press(PadButton.A);
                 d.WaitFor<RareCoins>();
                 Assert.Same(d.Screens.InGameMusic, MediaPlayer.Queue.ActiveSong);
                 d.Advance(5.5, 0.5);
                 Assert.Equal(5, d.Screens.Coins.Count);
-                d.Advance(45, 0.5);
-                Assert.IsType<RareCoins>(d.Screens.GetScreens().Last());
-                d.Advance(15, 0.5);
-                d.WaitFor<WinScreen>();
-                Assert.Contains(d.Screens.PlayerScores.Scores, s => s.PlayerType == PlayerScore.PlayerTypes.AI && s.Score > 0);
+                Rounds.RunOutTheClock<RareCoins>(d, 45, 15, 0.5);
             }
         }
 
