@@ -165,7 +165,6 @@ namespace AvatarCashDash
 
             byte fade = TransitionAlpha;
 
-            // SaveState restores the device render state when the batch ends.
             spriteBatch.Begin(SpriteSortMode.Deferred,BlendState.NonPremultiplied);
 
 

@@ -70,8 +70,6 @@ namespace AvatarCashDash
             // Prepare FPS string for drawing
             string fps = string.Format("fps: {0}", frameRate);
 
-            // SaveState restores the device state after End, so this overlay leaves the game's own
-            // 3D render state unchanged.
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
             // Draw shadow

@@ -5,7 +5,7 @@
     wb.xwb     (WaveBank "wb": one short silent 16-bit PCM wave per cue, in memory, not streaming)
     sb.xsb     (SoundBank "sb": one simple cue per name below, each playing its own wave)
 
-The layout follows shared/xact-format.md (the fields MonoGame 3.8.6 reads; all little-endian).
+The layout holds the fields that MonoGame 3.8.6 reads (all little-endian).
 The sounds are silence: the original audio is not part of this repository.
 
 Usage: python3 make_xact.py [output folder]   (default: the folder of this script)
