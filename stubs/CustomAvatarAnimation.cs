@@ -19,17 +19,6 @@ namespace CustomAvatarAnimation
         public int Bone { get; set; }
         public TimeSpan Time { get; set; }
         public Matrix Transform { get; set; }
-
-        public Keyframe()
-        {
-        }
-
-        public Keyframe(int bone, TimeSpan time, Matrix transform)
-        {
-            Bone = bone;
-            Time = time;
-            Transform = transform;
-        }
     }
 
     /// <summary>
@@ -40,17 +29,6 @@ namespace CustomAvatarAnimation
         public string Name { get; set; }
         public TimeSpan Length { get; set; }
         public List<Keyframe> Keyframes { get; set; }
-
-        public CustomAvatarAnimationData()
-        {
-        }
-
-        public CustomAvatarAnimationData(string name, TimeSpan length, List<Keyframe> keyframes)
-        {
-            Name = name;
-            Length = length;
-            Keyframes = keyframes;
-        }
     }
 
     /// <summary>
@@ -71,7 +49,6 @@ namespace CustomAvatarAnimation
 
         public CustomAvatarAnimationPlayer(string name, TimeSpan length, List<Keyframe> keyframes)
         {
-            Name = name;
             Length = length;
             // OrderBy is stable, so keyframes of equal time keep their order.
             this.keyframes = keyframes == null ? new Keyframe[0] : keyframes.OrderBy(k => k.Time).ToArray();
@@ -81,8 +58,6 @@ namespace CustomAvatarAnimation
             }
             readOnlyBoneTransforms = new ReadOnlyCollection<Matrix>(boneTransforms);
         }
-
-        public string Name { get; private set; }
 
         public TimeSpan Length { get; private set; }
 

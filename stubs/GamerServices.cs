@@ -207,14 +207,12 @@ namespace Microsoft.Xna.Framework.GamerServices
         public SignedInGamer Gamer { get; private set; }
     }
 
+    /// <summary>
+    /// Never made: nobody signs out in the stand-in.
+    /// </summary>
     public class SignedOutEventArgs : EventArgs
     {
-        internal SignedOutEventArgs(SignedInGamer gamer)
-        {
-            Gamer = gamer;
-        }
-
-        public SignedInGamer Gamer { get; private set; }
+        public SignedInGamer Gamer { get; }
     }
 
     /// <summary>

@@ -82,14 +82,12 @@ namespace Microsoft.Xna.Framework.Net
     {
     }
 
+    /// <summary>
+    /// Never made: a session here has no peers to lose.
+    /// </summary>
     public class NetworkSessionEndedEventArgs : EventArgs
     {
-        internal NetworkSessionEndedEventArgs(NetworkSessionEndReason endReason)
-        {
-            EndReason = endReason;
-        }
-
-        public NetworkSessionEndReason EndReason { get; private set; }
+        public NetworkSessionEndReason EndReason { get; }
     }
 
     public class NetworkGamer : Gamer
