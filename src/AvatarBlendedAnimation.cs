@@ -14,7 +14,7 @@ namespace AvatarCashDash
         /// <summary>
         /// How long the blend from the previous animation to the new one takes.
         /// </summary>
-        static readonly TimeSpan BlendTime = TimeSpan.FromSeconds(0.25);
+        static readonly TimeSpan BLENDTIME = TimeSpan.FromSeconds(0.25);
 
         AvatarAnimation currentAnimation;
         AvatarAnimation previousAnimation;
@@ -62,7 +62,7 @@ namespace AvatarCashDash
 
             previousAnimation.Update(elapsedAnimationTime, loop);
             blendPosition += elapsedAnimationTime;
-            float amount = MathHelper.Clamp((float)(blendPosition.TotalSeconds / BlendTime.TotalSeconds), 0, 1);
+            float amount = MathHelper.Clamp((float)(blendPosition.TotalSeconds / BLENDTIME.TotalSeconds), 0, 1);
 
             for (int i = 0; i < boneTransforms.Length; i++)
             {

@@ -64,7 +64,7 @@ namespace AvatarCashDash
 
             graphics.PreferMultiSampling = true;
             // MonoGame asks for 32 samples, more than most devices have; the Xbox 360 used 4.
-            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
+            graphics.PreparingDeviceSettings += graphics_PreparingDeviceSettings;
 
             graphics.ApplyChanges();
 
@@ -75,6 +75,11 @@ namespace AvatarCashDash
             screenManager.AddScreen(new SplashScreen(), null);
 
             screenManager.Graphics = graphics;
+        }
+
+        void graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
+        {
+            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }
 
         protected override void Draw(GameTime gameTime)

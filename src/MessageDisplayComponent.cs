@@ -14,7 +14,7 @@ namespace AvatarCashDash
         /// <summary>
         /// How long each message stays on screen.
         /// </summary>
-        static readonly TimeSpan MessageLifetime = TimeSpan.FromSeconds(3);
+        static readonly TimeSpan MESSAGELIFETIME = TimeSpan.FromSeconds(3);
 
         class Message
         {
@@ -44,11 +44,14 @@ namespace AvatarCashDash
         {
             lock (messages)
             {
-                foreach (Message message in messages)
+                for (int i = messages.Count - 1; i >= 0; i--)
                 {
-                    message.Age += gameTime.ElapsedGameTime;
+                    messages[i].Age += gameTime.ElapsedGameTime;
+                    if (messages[i].Age >= MESSAGELIFETIME)
+                    {
+                        messages.RemoveAt(i);
+                    }
                 }
-                messages.RemoveAll(message => message.Age >= MessageLifetime);
             }
         }
 
@@ -66,7 +69,7 @@ namespace AvatarCashDash
                 foreach (Message message in messages)
                 {
                     // Fade each message out over its last second.
-                    float alpha = MathHelper.Clamp((float)(MessageLifetime - message.Age).TotalSeconds, 0, 1);
+                    float alpha = MathHelper.Clamp((float)(MESSAGELIFETIME - message.Age).TotalSeconds, 0, 1);
                     Vector2 size = font.MeasureString(message.Text);
                     position.Y += size.Y;
                     spriteBatch.DrawString(font, message.Text, position - new Vector2(size.X, 0), new Color(Color.White, alpha));
