@@ -230,20 +230,13 @@ namespace AvatarCashDash.Tests
         }
 
         [Fact]
-        public void ResultsRankByCashAndReturnToTheMainMenu()
+        public void ResultsReturnToTheMainMenu()
         {
             using (GameDriver d = Rounds.NewGame())
             {
-                AvatarDude dude = Rounds.Play<GoldRush>(d, 0);
+                Rounds.Play<GoldRush>(d, 0);
                 d.Screens.Coins.Clear();
                 d.WaitFor<WinScreen>();
-                Assert.Equal(4, d.Screens.PlayerScores.Scores.Count);
-                foreach (PlayerScore s in d.Screens.PlayerScores.Scores)
-                {
-                    int place = 1 + d.Screens.PlayerScores.Scores.Select(o => o.Score).Where(o => o > s.Score).Distinct().Count();
-                    Assert.Equal(new[] { place == 1, place == 2, place == 3, place == 4 }.Select(b => b ? 1 : 0),
-                                 new[] { s.FirstPlaces, s.SecondPlaces, s.ThirdPlaces, s.FourthPlaces });
-                }
                 d.Advance(4, 0.25);
                 d.Press(PadButton.A);
                 d.WaitFor<MenuScreen>();

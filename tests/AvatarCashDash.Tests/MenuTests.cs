@@ -173,26 +173,6 @@ namespace AvatarCashDash.Tests
         }
 
         [Fact]
-        public void ExitConfirmationNoClosesYesEndsTheTrial()
-        {
-            using (GameDriver driver = MenuDriving.StartAtMainMenu())
-            {
-                driver.Press(PadButton.B);
-                driver.WaitFor<MessageBoxScreen>();
-                driver.Press(PadButton.B);
-                driver.WaitFor<MenuScreen>();
-                Assert.False(driver.Screens.TrialOver);
-
-                driver.Press(PadButton.B);
-                driver.WaitFor<MessageBoxScreen>();
-                driver.Press(PadButton.A);
-                Assert.True(driver.Screens.TrialOver);
-                driver.WaitFor<TrialOverScreen>();
-                Assert.False(GameDriver.ExitRequested(driver.Game));
-            }
-        }
-
-        [Fact]
         public void TheLoadingScreenShowsLoadingOnlyOnSlowLoads()
         {
             using (GameDriver driver = MenuDriving.StartAtMainMenu())

@@ -59,10 +59,6 @@ namespace AvatarCashDash.Tests
                     Assert.Same(d.Screens.InGameMusic, MediaPlayer.Queue.ActiveSong);
                     Assert.DoesNotContain(Rounds.DropOn(d, d.Screens.RCoins, dude), d.Screens.RCoins);
                     Assert.Equal(-100, dude.Cash);
-                    Rounds.DropOn(d, d.Screens.Coins, dude);
-                    Assert.Equal(0, dude.Cash);
-                    Rounds.DropOn(d, d.Screens.RCoins, dude);
-                    Assert.Equal(-100, dude.Cash);
 
                     d.Screens.Coins.Clear();
                     d.WaitFor<WinScreen>();

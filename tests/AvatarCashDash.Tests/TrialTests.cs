@@ -15,7 +15,7 @@ namespace AvatarCashDash.Tests
         }
 
         [Fact]
-        public void TheTrialRunsOutIntoTheTrialOverScreenWhereABuysAndXExits()
+        public void TheTrialRunsOutIntoTheTrialOverScreenWhereASignsInAndXExits()
         {
             GameDriver.ForgetEarlierGames();
             using (GameDriver driver = MenuDriving.StartAtMainMenu())
