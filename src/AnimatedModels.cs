@@ -249,7 +249,7 @@ namespace AvatarCashDash
             ModelEntity me = new ModelEntity();
 
             // Apply a random number to the scale value of the object
-            me.Scale = random.Next(0, 5) / 100f;
+            me.Scale = random.Next(1, 6) / 100f;
 
             // Affects how fast the object falls
             me.MyGravity = random.Next(250, 500) / 100f;

@@ -113,9 +113,8 @@ namespace AvatarCashDash
         private AvatarExpression customExpression = new AvatarExpression();
 
         /// <summary>
-        /// Set when an idle clip reaches its end, which makes Update pick a new random idle. Only
-        /// the celebrate and commiserate branches clear it, so it stays true through all other
-        /// types.
+        /// Set when an idle clip reaches its end, which makes Update pick a new random idle and
+        /// clear it again.
         /// </summary>
         public bool EndOfAnimation;
         /// <summary>
@@ -526,7 +525,7 @@ namespace AvatarCashDash
                 CelebrateAnimations[0].Update(gameTime.ElapsedGameTime, true);
                 currentBoneTransforms = CelebrateAnimations[0].BoneTransforms;
                 // Clearing the flag keeps the closing random-idle call from replacing an
-                // end-of-game clip, even after an idle earlier set it true.
+                // end-of-game clip.
                 EndOfAnimation = false;
             }
             else if (CurrentType == AnimationType.Celebrate2)
@@ -571,10 +570,11 @@ namespace AvatarCashDash
                     EndOfAnimation = true;
                 }
             }
-            // EndOfAnimation stays true after this call, so every later Update on a non-celebrate
-            // type picks and rewinds a new idle again.
             if (EndOfAnimation == true)
+            {
+                EndOfAnimation = false;
                 PlayRandomIdle();
+            }
         }
 
         /// <summary>
@@ -590,12 +590,12 @@ namespace AvatarCashDash
         }
 
         /// <summary>
-        /// Random.Next excludes its bound, and Idle4's value is 3, so this picks Idle1, Idle2 or
-        /// Idle3. The chosen clip is rewound so it starts from its first frame.
+        /// Picks Idle1, Idle2, Idle3 or Idle4. The chosen clip is rewound so it starts from its
+        /// first frame.
         /// </summary>
         public void PlayRandomIdle()
         {
-            CurrentType = ((AnimationType)random.Next((int)AnimationType.Idle4));
+            CurrentType = ((AnimationType)random.Next((int)AnimationType.Idle4 + 1));
             IdleAnimations[(int)CurrentType].CurrentPosition = TimeSpan.Zero;
         }
 

@@ -41,6 +41,7 @@ namespace AvatarCashDash
         public static Vector3 SmoothMove(this Vector3 currentPosition, Vector3 targetPosition)
         {
             Vector3 direction = targetPosition - currentPosition;
+            if (direction.Length() <= 1f) return targetPosition;
             direction.Normalize();
             return currentPosition += direction;
         }
@@ -48,6 +49,7 @@ namespace AvatarCashDash
         public static Vector2 SmoothMove(this Vector2 currentPosition, Vector2 targetPosition)
         {
             Vector2 direction = targetPosition - currentPosition;
+            if (direction.Length() <= 1f) return targetPosition;
             direction.Normalize();
             return currentPosition += direction;
         }

@@ -694,7 +694,7 @@ namespace AvatarCashDash
 
             int gameTimeShow = (int)gameTimeLeft;
 
-            Vector2 position = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + (ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2) - (calibri28.MeasureString(gameTimeShow.ToString()).Y / 2), ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
+            Vector2 position = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + (ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2) - (calibri28.MeasureString(gameTimeShow.ToString()).X / 2), ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
             spriteBatch.DrawString(calibri28, gameTimeShow.ToString(), position, Color.YellowGreen);
             
             if (startOfGamePauseElapsed < STARTOFGAMEPAUSE)

@@ -302,7 +302,7 @@ namespace AvatarCashDash
             bool ready = false;
             while (!ready)
             {
-                bool inittedModels = false;
+                bool inittedModels = aiPlayers.TrueForAll(aiPlayer => aiPlayer.Renderer.IsLoaded);
                 bool mainChars = false;
                 foreach (SignedInGamer gamer in Gamer.SignedInGamers)
                 {
@@ -557,7 +557,7 @@ namespace AvatarCashDash
                         {
                             AvatarDude thePlayer = gamer.Tag as AvatarDude;
 
-                            if (k == bankIndex)
+                            if (k++ == bankIndex)
                             {
                                 if (aiPlayers[ai].amountToDump > 0)
                                 {
@@ -578,7 +578,6 @@ namespace AvatarCashDash
                                     break;
                                 }
                             }
-                            else { k++; }
                         }
                     }
 
@@ -640,11 +639,11 @@ namespace AvatarCashDash
 
         private Vector3 GetRandomBank(int currentPlayer)
         {
-            int randomIndex = random.Next(3);
+            int randomIndex = random.Next(gamerTags.Count + aiPlayers.Count);
 
             while (randomIndex == currentPlayer)
             {
-                randomIndex = random.Next(3);
+                randomIndex = random.Next(gamerTags.Count + aiPlayers.Count);
             }
 
             return bankPositions[randomIndex];

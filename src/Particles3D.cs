@@ -75,7 +75,7 @@ namespace AvatarCashDash
                     Models[i].Position += Models[i].Velocity * Models[i].Speed * deltaTime;
 
                     //Increase alpha value
-                    Models[i].Alpha++;
+                    if (Models[i].Alpha < 255) { Models[i].Alpha++; }
                 }
             }
         }

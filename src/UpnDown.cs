@@ -705,7 +705,7 @@ namespace AvatarCashDash
 
             // Draw time left
             int time = (int)gameTimeLeft;
-            Vector2 timerPosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2 - (calibri28.MeasureString(time.ToString()).Y / 2), ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
+            Vector2 timerPosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2 - (calibri28.MeasureString(time.ToString()).X / 2), ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
             spriteBatch.DrawString(calibri28, time.ToString(), timerPosition, Color.YellowGreen);
 
             if (startOfGamePauseElapsed < STARTOFGAMEPAUSE)

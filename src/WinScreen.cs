@@ -146,6 +146,11 @@ namespace AvatarCashDash
             {
                 applause.Stop(AudioStopOptions.Immediate);
             }
+            if (drumRoll.IsPlaying) { drumRoll.Stop(AudioStopOptions.Immediate); }
+            if (fanfare.IsPlaying) { fanfare.Stop(AudioStopOptions.Immediate); }
+            drumRoll.Dispose();
+            fanfare.Dispose();
+            applause.Dispose();
             if(MediaPlayer.Queue.ActiveSong==null)
             {
                 MediaPlayer.Play(ScreenManager.ThemeMusic);

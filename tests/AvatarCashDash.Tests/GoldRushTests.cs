@@ -197,6 +197,17 @@ namespace AvatarCashDash.Tests
         }
 
         [Fact]
+        public void AnIdleThatEndsIsFollowedByOneNewIdleOnly()
+        {
+            using (GameDriver d = Rounds.NewGame())
+            {
+                AvatarDude dude = Rounds.Play<GoldRush>(d, 0);
+                d.Advance(6, 0.5);
+                Assert.False(dude.EndOfAnimation);
+            }
+        }
+
+        [Fact]
         public void PauseStopsTheRoundResumesAndQuitsToTheMainMenu()
         {
             using (GameDriver d = Rounds.NewGame())
