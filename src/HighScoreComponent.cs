@@ -129,10 +129,10 @@ namespace AvatarCashDash
                 if (storageDevice != null)
                 {
                     HighscoreLists.ResetScores();
-                    HighscoreLists.Load(storageDevice, titleName);
+                    isLoaded = HighscoreLists.Load(storageDevice, titleName);
                     DoLoad = false;
 
-                    if (HighscoreLists.AggregatedScores.Count > 0)
+                    if (HighscoresChanged != null && HighscoreLists.AggregatedScores.Count > 0)
                         HighscoresChanged(this, HighscoreLists.AggregatedScores[0]);
                 }
             }
@@ -146,7 +146,7 @@ namespace AvatarCashDash
                     HighscoreLists.Save(storageDevice, titleName);
                     DoSave = false;
 
-                    if (HighscoreLists.AggregatedScores.Count > 0)
+                    if (HighscoresChanged != null && HighscoreLists.AggregatedScores.Count > 0)
                         HighscoresChanged(this, HighscoreLists.AggregatedScores[0]);
                 }
             }
@@ -217,6 +217,8 @@ namespace AvatarCashDash
                         currentXboxState = XboxState.Host;
                         StopImmediately();
                         elapsedAsClient = -random.Next(MINRANDOM, MAXRANDOM);
+
+                        return;
                     }
 
                     elapsedWaitBetweenJoin += (float)gameTime.ElapsedGameTime.TotalSeconds;
