@@ -22,7 +22,7 @@ namespace AvatarCashDash
 
         public string Encode()
         {
-            string encoded = String.Format("{0};{1};{2};{3};{4}", this.When.Ticks, Gamer, Score, Message, ScoreType);
+            string encoded = String.Format("{0};{1};{2};{3};{4}", this.When.Ticks, Gamer, Score, Message == null ? null : Message.Replace(";", ""), ScoreType);
 
             // remove all characters unsupported by the Xbox font renderer
             encoded = Regex.Replace(encoded, @"[^\u0000-\u007F]", "");
@@ -279,7 +279,7 @@ namespace AvatarCashDash
 
                         if (ReceivedScores[i].Score > AggregatedScores[j].Score)
                         {
-                            AggregatedScores[j].Score = ReceivedScores[i].Score;
+                            AggregatedScores[j] = ReceivedScores[i];
 
                         }
                     }
