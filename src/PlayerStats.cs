@@ -39,12 +39,12 @@ namespace AvatarCashDash
             {
                 if (device != null && device.IsConnected)
                 {
-                    StorageContainer container = device.OpenContainer(containerName);
+                    using StorageContainer container = device.OpenContainer(containerName);
 
                     //prepare the file
                     string filePath = Path.Combine(container.Path, filename);
 
-                    FileStream f = File.Open(filePath, FileMode.Create);
+                    using FileStream f = File.Open(filePath, FileMode.Create);
 
                     XmlSerializer x = new XmlSerializer(Records.GetType());
                     x.Serialize(f, Records);
@@ -68,7 +68,7 @@ namespace AvatarCashDash
             {
                 if (device != null && device.IsConnected)
                 {
-                    StorageContainer container = device.OpenContainer(containerName);
+                    using StorageContainer container = device.OpenContainer(containerName);
 
                     //prepare the file
                     string filePath = Path.Combine(container.Path, filename);
@@ -78,7 +78,7 @@ namespace AvatarCashDash
                         return;
                     }
 
-                    FileStream f = File.Open(filePath, FileMode.OpenOrCreate, FileAccess.Read);
+                    using FileStream f = File.Open(filePath, FileMode.OpenOrCreate, FileAccess.Read);
 
                     Records = new List<Record>();
 
@@ -137,7 +137,7 @@ namespace AvatarCashDash
             {
                 if (device != null && device.IsConnected)
                 {
-                    StorageContainer container = device.OpenContainer(containerName);
+                    using StorageContainer container = device.OpenContainer(containerName);
 
                     //prepare the file
                     string filePath = Path.Combine(container.Path, filename);
@@ -147,8 +147,8 @@ namespace AvatarCashDash
                         return;
                     }
 
-                    FileStream f = File.Open(filePath, FileMode.Open, FileAccess.Read);
-                    StreamReader r = new StreamReader(f);
+                    using FileStream f = File.Open(filePath, FileMode.Open, FileAccess.Read);
+                    using StreamReader r = new StreamReader(f);
 
                     Records = new List<Record>();
 
@@ -171,9 +171,12 @@ namespace AvatarCashDash
                         rec.Debt = int.Parse(lineVals[2]);
                         rec.JunkBonds = int.Parse(lineVals[3]);
 
-                        rec.LifeTimeCash = int.Parse(lineVals[4]);
-                        rec.LifeTimeDebt = int.Parse(lineVals[5]);
-                        rec.LifeTimeJunkBonds = int.Parse(lineVals[6]);
+                        if (lineVals.Length >= 7)
+                        {
+                            rec.LifeTimeCash = int.Parse(lineVals[4]);
+                            rec.LifeTimeDebt = int.Parse(lineVals[5]);
+                            rec.LifeTimeJunkBonds = int.Parse(lineVals[6]);
+                        }
 
                         Records.Add(rec);
                     }
@@ -196,13 +199,13 @@ namespace AvatarCashDash
             {
                 if (device != null && device.IsConnected)
                 {
-                    StorageContainer container = device.OpenContainer(containerName);
+                    using StorageContainer container = device.OpenContainer(containerName);
 
                     //prepare the file
                     string filePath = Path.Combine(container.Path, filename);
 
-                    FileStream f = File.Open(filePath, FileMode.Create, FileAccess.Write);
-                    StreamWriter w = new StreamWriter(f);
+                    using FileStream f = File.Open(filePath, FileMode.Create, FileAccess.Write);
+                    using StreamWriter w = new StreamWriter(f);
 
                     Records = SortData(Records);
 
@@ -232,7 +235,7 @@ namespace AvatarCashDash
 
             while (!sortDone)
             {
-                int curCash = 0;
+                int curCash = int.MinValue;
                 int indexPos = 0;
 
                 for (int i = 0; i < recs.Count; i++)
