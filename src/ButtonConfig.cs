@@ -187,8 +187,8 @@ namespace AvatarCashDash
                 case "X": return Buttons.X;
                 case "Y": return Buttons.Y;
             }
-            // Any other text, including text with surrounding spaces, maps to Buttons.A.
-            return Buttons.A;
+            // Any other text, such as the None written for an empty slot, leaves the slot empty.
+            return 0;
         }
 
         /// <summary>

@@ -133,6 +133,8 @@ namespace AvatarCashDash
         /// </summary>
         public override void UnloadContent()
         {
+            SignedInGamer.SignedIn -= SignedInGamer_SignedIn;
+            SignedInGamer.SignedOut -= SignedInGamer_SignedOut;
             content.Unload();
         }
 

@@ -45,7 +45,7 @@ namespace AvatarCashDash
         {
             // The message box has ended, so store the result in our member variable.
             dialogResult = Guide.EndShowMessageBox(result);
-            if (dialogResult != null)
+            if (dialogResult == null)
             {
                 dialogResult = null;
                 Showing = false;

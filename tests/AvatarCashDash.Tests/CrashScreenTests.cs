@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 using Xunit;
 
 namespace AvatarCashDash.Tests
@@ -24,16 +25,22 @@ namespace AvatarCashDash.Tests
             try { throw new InvalidOperationException("forced"); }
             catch (Exception e) { error = e; }
 
+            GameDriver.ForgetEarlierGames();
             using (ExceptionHandler handler = new ExceptionHandler(error))
             {
                 VirtualPad pad = new VirtualPad();
                 handler.RunOneFrame();
                 FieldInfo showCannotSend = typeof(ExceptionHandler).GetField("showCannotSend", Private);
                 Assert.False((bool)showCannotSend.GetValue(handler));
+                Guide.ShowSignIn(4, false);
 
-                // No gamer here may send messages (none signed in, or a local profile not on LIVE).
+                // A local profile is not on LIVE and may not send messages: each update with A held
+                // also says so in a message box, which the stand-in answers with OK at once. The box
+                // hands that answer over on the next call, or, if that call opened it again, the one after.
                 Press(handler, pad, PadButton.A);
                 Assert.True((bool)showCannotSend.GetValue(handler));
+                Assert.Equal(0, SimpleMessageBox.ShowMessageBox("", "", new[] { "OK" }, 0, MessageBoxIcon.Warning) ??
+                                SimpleMessageBox.ShowMessageBox("", "", new[] { "OK" }, 0, MessageBoxIcon.Warning));
 
                 // Game.Exit under RunOneFrame only tells the platform to leave its run loop.
                 Assert.False(GameDriver.ExitRequested(handler));

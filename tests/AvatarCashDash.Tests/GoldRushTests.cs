@@ -104,11 +104,13 @@ namespace AvatarCashDash.Tests
         {
             using (GameDriver d = Rounds.NewGame(1))
             {
-                Rounds.Lobby(d, 0);
+                LoginScreen left = Rounds.Lobby(d, 0);
                 d.Press(PadButton.B);
                 LoginScreen lobby = Rounds.Lobby(d, 0);
                 d.Press(PadButton.A);
                 Assert.Equal("Player One", Gamer.SignedInGamers[PlayerIndex.One].Gamertag);
+                Assert.Empty(MenuDriving.Field<List<AvatarCard>>(left, "AvatarCards"));
+                Assert.Single(MenuDriving.Field<List<AvatarCard>>(lobby, "AvatarCards"));
                 Assert.False(lobby.IsReady("Player One"));
                 d.Press(PadButton.A);
                 Assert.True(lobby.IsReady("Player One"));
