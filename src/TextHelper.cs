@@ -24,10 +24,9 @@ namespace AvatarCashDash
     {
       string tempText = "";
 
-      // Integer division, so only whole rows are emitted: abcdefg with charWidth 3 gives abc and
-      // def, each followed by a newline, and the g is left out. A charWidth of 0 throws
-      // DivideByZeroException.
-      int numRows = theText.Length / charWidth;
+      // Rounded up, so a shorter last row is kept: abcdefg with charWidth 3 gives abc, def and g,
+      // each followed by a newline. A charWidth of 0 throws DivideByZeroException.
+      int numRows = (theText.Length + charWidth - 1) / charWidth;
 
       int charCount = 0;
 
@@ -35,7 +34,7 @@ namespace AvatarCashDash
       for (int k = 0; k < numRows; k++)
       {
         //Chop text and add on a new line
-        tempText += theText.Substring(charCount, charWidth) + "\n";
+        tempText += theText.Substring(charCount, Math.Min(charWidth, theText.Length - charCount)) + "\n";
 
         charCount += charWidth;
       }
@@ -67,9 +66,9 @@ namespace AvatarCashDash
       while (wordCount > 0)
       {
         // appendStr starts as the whole text, so this loop runs only when the text does not fit.
-        // Each pass drops the last word of the candidate until the words from wordOffset fit, then
-        // a newline is added after them.
-        while (theFont.MeasureString(appendStr).X > textWidth && wordAppendCount >= 0)
+        // Each pass drops the last word of the candidate until the words from wordOffset fit, or
+        // only one word is left, which then has a line to itself; a newline is added after them.
+        while (theFont.MeasureString(appendStr).X > textWidth && wordAppendCount > 1)
         {
           wordAppendCount--;
 
@@ -245,7 +244,8 @@ namespace AvatarCashDash
           {
             // The first line begins with a space because words are joined with a leading one,
             // while later lines start directly with the word that overflowed.
-            lines.Add(tempString);
+            if (tempString != "")
+              lines.Add(tempString);
             tempString = s;
             i = s.Length;
           }
