@@ -99,7 +99,7 @@ namespace AvatarCashDash
           break;
 
         case TextAlignment.MiddleTop:
-          txtDrawPosition = new Vector2(txtDrawPosition.X - txtSize.X / 2 + buttonTexture.Width / 2, txtDrawPosition.Y + ((buttonTexture.Height * scale) - txtSize.Y) / 2);
+          txtDrawPosition = new Vector2(txtDrawPosition.X - txtSize.X / 2 + (buttonTexture.Width * scale) / 2, txtDrawPosition.Y + ((buttonTexture.Height * scale) - txtSize.Y) / 2);
           break;
       }
 

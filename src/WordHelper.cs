@@ -42,8 +42,9 @@ namespace AvatarCashDash
       {
         Vector2 size = spriteFont.MeasureString(word);
 
-        // Strict comparison: a word that would end exactly at maxLineWidth moves to a new line.
-        if (lineWidth + size.X < maxLineWidth)
+        // Strict comparison: a word that would end exactly at maxLineWidth moves to a new line,
+        // unless it is the first on its line, which keeps it however wide it is.
+        if (lineWidth + size.X < maxLineWidth || lineWidth == 0)
         {
           sb.Append(word + " ");
           lineWidth += size.X + spaceWidth;
