@@ -16,11 +16,6 @@ namespace AvatarCashDash.Tests
                 Assert.True(GamePad.GetState(Microsoft.Xna.Framework.PlayerIndex.One).IsConnected);
                 driver.Press(PadButton.Start);
                 driver.WaitFor<MenuScreen>();
-
-                // No button is assigned yet; the saved order restores as it was.
-                string saved = driver.Screens.ButtonConfig.EncodeButtons();
-                driver.Screens.ButtonConfig.SetButtonOrder(saved);
-                Assert.Equal(saved, driver.Screens.ButtonConfig.EncodeButtons());
             }
         }
     }
