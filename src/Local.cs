@@ -302,8 +302,8 @@ namespace AvatarCashDash
             bool ready = false;
             while (!ready)
             {
-                bool inittedModels = aiPlayers.TrueForAll(aiPlayer => aiPlayer.Renderer.IsLoaded);
-                bool mainChars = false;
+                bool aiLoaded = aiPlayers.TrueForAll(aiPlayer => aiPlayer.Renderer.IsLoaded);
+                bool playersLoaded = false;
                 foreach (SignedInGamer gamer in Gamer.SignedInGamers)
                 {
                     if (IsTakingPart(gamer.Gamertag))
@@ -311,16 +311,16 @@ namespace AvatarCashDash
                         AvatarDude player = gamer.Tag as AvatarDude;
                         if (!player.Renderer.IsLoaded)
                         {
-                            mainChars = false;
+                            playersLoaded = false;
                             break; // no need to continue
                         }
                     }
-                    mainChars = true;
+                    playersLoaded = true;
                 }
 
-                if (inittedModels)
+                if (aiLoaded)
                 {
-                    if (mainChars)
+                    if (playersLoaded)
                     {
                         ready = true;
                     }
