@@ -783,7 +783,7 @@ namespace AvatarCashDash
             // draw scores
             spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
-            AvatarDude scoreCard;
+            AvatarDude scorePlayer;
             for(int i = 0; i < playerScores.Count; i++)
             {
                 switch (playerScores[i].PlayerType)
@@ -795,10 +795,10 @@ namespace AvatarCashDash
                             {
                                 if (gamer.Gamertag == playerScores[i].Player)
                                 {
-                                    scoreCard = gamer.Tag as AvatarDude;
-                                    if (scoreCard.ScoreCard != null)
+                                    scorePlayer = gamer.Tag as AvatarDude;
+                                    if (scorePlayer.ScoreCard != null)
                                     {
-                                        spriteBatch.Draw(scoreCard.ScoreCard, scorePositions[i], Color.White);
+                                        spriteBatch.Draw(scorePlayer.ScoreCard, scorePositions[i], Color.White);
                                         break;
                                     }
                                 }
