@@ -842,17 +842,17 @@ namespace AvatarCashDash
 
         private void DrawBanks()
         {
-            AvatarDude p;
+            AvatarDude player;
             foreach (SignedInGamer gamer in Gamer.SignedInGamers)
             {
                 if (IsTakingPart(gamer.Gamertag))
                 {
-                    p = gamer.Tag as AvatarDude;
+                    player = gamer.Tag as AvatarDude;
 
-                    Matrix[] bankTransforms = new Matrix[p.BankModel.Bones.Count];
-                    p.BankModel.CopyAbsoluteBoneTransformsTo(bankTransforms);
+                    Matrix[] bankTransforms = new Matrix[player.BankModel.Bones.Count];
+                    player.BankModel.CopyAbsoluteBoneTransformsTo(bankTransforms);
 
-                    DrawModel(bankTransforms, p.BankModel, Vector3.Zero, p.BankPosition, 1f);
+                    DrawModel(bankTransforms, player.BankModel, Vector3.Zero, player.BankPosition, 1f);
                 }
             }
 
