@@ -214,17 +214,17 @@ namespace AvatarCashDash
 
                     if (aiDescription.BodyType == AvatarBodyType.Male)
                     {
-                        int theName = random.Next(maleNames.Count);
-                        aiTag = maleNames[theName];
-                        maleNames.RemoveAt(theName);
+                        int nameIndex = random.Next(maleNames.Count);
+                        aiTag = maleNames[nameIndex];
+                        maleNames.RemoveAt(nameIndex);
 
                     }
 
                     if (aiDescription.BodyType == AvatarBodyType.Female)
                     {
-                        int theName = random.Next(femaleNames.Count);
-                        aiTag = femaleNames[theName];
-                        femaleNames.RemoveAt(theName);
+                        int nameIndex = random.Next(femaleNames.Count);
+                        aiTag = femaleNames[nameIndex];
+                        femaleNames.RemoveAt(nameIndex);
                     }
 
                     // Create the AI player
