@@ -233,7 +233,7 @@ namespace AvatarCashDash
                                                          aiDescription, true);
 
                     aiPlayer.GamerPic = content.Load<Texture2D>(@"Assets\other\CPU" + (i + 1));
-                    aiPlayer.Speed = ((float)random.Next(AISPEEDMIN, AISPEEDMAX)) / (1000f);
+                    aiPlayer.Speed = random.Next(AISPEEDMIN, AISPEEDMAX) / 1000f;
                     
 
                     // Load the custom animations
