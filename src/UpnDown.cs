@@ -433,14 +433,14 @@ namespace AvatarCashDash
             {
                 bool moving = false;
 
-                AvatarDude tempAI = aiPlayers[i];
+                AvatarDude currentAI = aiPlayers[i];
 
                 // Update the AI movement
                 Vector3 direction = Vector3.Zero;
 
                 if (startOfGamePauseElapsed > STARTOFGAMEPAUSE)
                 {
-                    CheckCollisions(ref tempAI);
+                    CheckCollisions(ref currentAI);
 
                     if (aiPlayers[i].CurrentAction == AIActions.Collect
                         && ScreenManager.Coins.Count > 0)
@@ -480,7 +480,7 @@ namespace AvatarCashDash
                 scoreCards[currentPlayer].Update(gameTime, ScreenManager.GraphicsDevice, spriteBatch, aiPlayers[i]);
                 aiPlayers[i].ScoreCard = scoreCards[currentPlayer].CurrentFrame;
                 
-                aiPlayers[i] = tempAI;
+                aiPlayers[i] = currentAI;
 
                 currentPlayer++;
             }
