@@ -418,9 +418,9 @@ namespace AvatarCashDash
         {
             string key = "";
 
-            foreach (PlayerScore player in scores)
+            foreach (PlayerScore playerScore in scores)
             {
-                key += player.Player;
+                key += playerScore.Player;
             }
 
             return key;
