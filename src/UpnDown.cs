@@ -609,23 +609,23 @@ namespace AvatarCashDash
             }
 
             // Draw the tree clusters
-            foreach (Vector3 treePos in ScreenManager.TreeClusters)
+            foreach (Vector3 clusterPos in ScreenManager.TreeClusters)
             {
                 foreach (TreeCluster tree in ScreenManager.TreeCluster1Positions)
                 {
                     switch (tree.Tree)
                     {
                         case 0:
-                            DrawModel(ScreenManager.Tree1, tree.Position + treePos);
+                            DrawModel(ScreenManager.Tree1, tree.Position + clusterPos);
                             break;
                         case 1:
-                            DrawModel(ScreenManager.Tree2, tree.Position + treePos);
+                            DrawModel(ScreenManager.Tree2, tree.Position + clusterPos);
                             break;
                         case 2:
-                            DrawModel(ScreenManager.Tree3, tree.Position + treePos);
+                            DrawModel(ScreenManager.Tree3, tree.Position + clusterPos);
                             break;
                         default:
-                            DrawModel(ScreenManager.Tree1, tree.Position + treePos);
+                            DrawModel(ScreenManager.Tree1, tree.Position + clusterPos);
                             break;
                     }
                 }
