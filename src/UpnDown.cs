@@ -649,9 +649,9 @@ namespace AvatarCashDash
             DrawCoins();
 
             // Draw the fences
-            foreach (Object3D obj in ScreenManager.FencePanels)
+            foreach (Object3D panel in ScreenManager.FencePanels)
             {
-                DrawModel(obj);
+                DrawModel(panel);
             }
 
             // Draw the UI
