@@ -710,8 +710,8 @@ namespace AvatarCashDash
 
             if (startOfGamePauseElapsed < STARTOFGAMEPAUSE)
             {
-                int countDown = (int)(STARTOFGAMEPAUSE - startOfGamePauseElapsed);
-                string countDowntext = countDown.ToString();
+                int secondsLeft = (int)(STARTOFGAMEPAUSE - startOfGamePauseElapsed);
+                string countDowntext = secondsLeft.ToString();
                 if (countDowntext == "0")
                 {
                     countDowntext = "GO!";
