@@ -884,7 +884,7 @@ namespace AvatarCashDash
             float distance = 10000f;
             int coin = 0;
 
-            if (random.NextDouble() > 0.9f)
+            if (random.NextDouble() > CLOSESTCOINPROB)
             {
                 coin = random.Next(ScreenManager.Coins.Count);
             }
