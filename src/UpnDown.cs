@@ -1042,11 +1042,11 @@ namespace AvatarCashDash
 
         private void DrawText(string text, Vector2 position, ref SpriteBatch spriteBatch, ref SpriteFont font)
         {
-            string[] texts = new string[text.Length];
+            string[] letters = new string[text.Length];
 
             for (int i = 0; i < text.Length; i++)
             {
-                texts[i] = text.Substring(i, 1);
+                letters[i] = text.Substring(i, 1);
             }
 
             Vector2 start = position;
@@ -1055,9 +1055,9 @@ namespace AvatarCashDash
 
             spriteBatch.Draw(ScreenManager.MessageBox, start - new Vector2(0, ScreenManager.MessageBox.Height * 0.2f), Color.White);
 
-            foreach (string t in texts)
+            foreach (string letter in letters)
             {
-                switch (t)
+                switch (letter)
                 {
                     case "#":
                         spriteBatch.Draw(ScreenManager.SmallA, position + new Vector2(0, ScreenManager.SmallA.Height * 0.5f), Color.White);
@@ -1088,8 +1088,8 @@ namespace AvatarCashDash
                         break;
                 }
 
-                spriteBatch.DrawString(font, t, position, Color.Red);
-                position.X += font.MeasureString(t).X;
+                spriteBatch.DrawString(font, letter, position, Color.Red);
+                position.X += font.MeasureString(letter).X;
             }
 
         }
