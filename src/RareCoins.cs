@@ -647,10 +647,10 @@ namespace AvatarCashDash
                 }
             }
 
-            int ceil = (int)gameTimeLeft;
-            Vector2 pos = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2 - calibri28.MeasureString(ceil.ToString()).X / 2, ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
+            int time = (int)gameTimeLeft;
+            Vector2 pos = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X + ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Width / 2 - calibri28.MeasureString(time.ToString()).X / 2, ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
 
-            spriteBatch.DrawString(calibri28, ceil.ToString(), pos, Color.YellowGreen);
+            spriteBatch.DrawString(calibri28, time.ToString(), pos, Color.YellowGreen);
 
             if (startOfGamePauseElapsed < STARTOFGAMEPAUSE)
             {
