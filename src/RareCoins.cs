@@ -1020,8 +1020,8 @@ namespace AvatarCashDash
             {
                 if (Vector3.Distance(player.Position, ScreenManager.Coins[i].Position) < 1)
                 {
-                    BoundingSphere coinShere = new BoundingSphere(ScreenManager.Coins[i].Position, ScreenManager.Coin.Meshes[0].BoundingSphere.Radius * COINSCALE);
-                    if (player.PlayerSphere.Intersects(coinShere))
+                    BoundingSphere coinSphere = new BoundingSphere(ScreenManager.Coins[i].Position, ScreenManager.Coin.Meshes[0].BoundingSphere.Radius * COINSCALE);
+                    if (player.PlayerSphere.Intersects(coinSphere))
                     {
                         player.Cash += COINVALUE;
 
