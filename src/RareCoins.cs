@@ -933,9 +933,9 @@ namespace AvatarCashDash
                 Vector3 position = Vector3.Zero;
                 position = player.Position;
                 position.Y += yOffset;
-                float meshY = textModel.Meshes[0].BoundingSphere.Radius;
+                float radius = textModel.Meshes[0].BoundingSphere.Radius;
                 position.X *= (player.Scale / scale);
-                position.Y *= (player.Scale / scale + meshY);
+                position.Y *= (player.Scale / scale + radius);
                 position.Z *= (player.Scale / scale);
 
                 DrawModel(transforms, textModel, Vector3.Zero, position, scale);
