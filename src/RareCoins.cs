@@ -960,17 +960,17 @@ namespace AvatarCashDash
 
         private void DrawText(string text, Vector2 position, ref SpriteBatch spriteBatch, ref SpriteFont font)
         {
-            string[] words = new string[text.Length];
+            string[] letters = new string[text.Length];
             for (int i = 0; i < text.Length; i++)
             {
-                words[i] = text.Substring(i, 1);
+                letters[i] = text.Substring(i, 1);
             }
 
             Vector2 sPosition = position;
             sPosition.X += (font.MeasureString(text).X - ScreenManager.MessageBox.Width) / 2f;
             spriteBatch.Draw(ScreenManager.MessageBox, sPosition - new Vector2(0, ScreenManager.MessageBox.Height * .2f), Color.White);
 
-            foreach (string letter in words)
+            foreach (string letter in letters)
             {
                 switch (letter)
                 {
