@@ -512,7 +512,7 @@ namespace AvatarCashDash
                 if (input.CurrentGamePadStates[(int)playerIndex].Triggers.Left != input.CurrentGamePadStates[(int)playerIndex].Triggers.Right)
                 {
                     float camDirection = input.CurrentGamePadStates[(int)playerIndex].Triggers.Left - input.CurrentGamePadStates[(int)playerIndex].Triggers.Right;
-                    currentCamera.Position.Y += camDirection * .5f;
+                    currentCamera.Position.Y += camDirection * MOVESPEED;
                     currentCamera.Position.Y = MathHelper.Clamp(currentCamera.Position.Y, 5, 30);
                 }
             }
