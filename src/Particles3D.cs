@@ -89,23 +89,23 @@ namespace AvatarCashDash
             for (int i = 0; i < amount; i++)
             {
                 //Create object
-                Object3D temp = new Object3D();
+                Object3D particle = new Object3D();
 
                 //Setup position
-                temp.Position = startPosition;
-                temp.Model = model;
-                temp.Rotation = (float)random.NextDouble();
+                particle.Position = startPosition;
+                particle.Model = model;
+                particle.Rotation = (float)random.NextDouble();
                 // Random.Next excludes its upper bound, so Next(1, 2) always returns 1 and every
                 // particle gets a scale of 1/45.
-                temp.Scale = (random.Next(1, 2) / 45f);
-                temp.Velocity = RandomVector3();
+                particle.Scale = (random.Next(1, 2) / 45f);
+                particle.Velocity = RandomVector3();
                 // Next(1, 3) returns 1 or 2, giving whole-second lifetimes that Update counts
                 // down.
-                temp.Life = random.Next(1, 3);
-                temp.Speed = SPEED;
+                particle.Life = random.Next(1, 3);
+                particle.Speed = SPEED;
 
                 //Add to list
-                Models.Add(temp);
+                Models.Add(particle);
             }
         }
 
