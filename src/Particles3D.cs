@@ -114,14 +114,14 @@ namespace AvatarCashDash
         /// </summary>
         private Vector3 RandomVector3()
         {
-            Vector3 temp = Vector3.Zero;
-            temp.X = random.Next(-100, 100);
+            Vector3 direction = Vector3.Zero;
+            direction.X = random.Next(-100, 100);
             // Y is always 50 to 99 while X and Z span -100 to 99, so every burst starts upward and
             // the vector is never zero when normalised; for example (0, 50, 0) becomes (0, 1, 0).
-            temp.Y = random.Next(50, 100);
-            temp.Z = random.Next(-100, 100);
-            temp.Normalize();
-            return temp;
+            direction.Y = random.Next(50, 100);
+            direction.Z = random.Next(-100, 100);
+            direction.Normalize();
+            return direction;
         }
     }
 }
