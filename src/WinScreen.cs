@@ -585,9 +585,9 @@ namespace AvatarCashDash
                 elapsedPressADelay += (float)gameTime.ElapsedGameTime.TotalSeconds;
                 if (elapsedPressADelay > PRESSADELAY)
                 {
-                    string presstokeep = "Press # to Continue";
-                    DrawText(presstokeep, new Vector2((ScreenManager.ViewPort.Width / 2) - (ScreenManager.Font70.MeasureString(presstokeep).X / 2),
-                                   ScreenManager.ViewPort.TitleSafeArea.Y + ScreenManager.ViewPort.TitleSafeArea.Height - ScreenManager.Font70.MeasureString(presstokeep).Y), ref spriteBatch, ref ScreenManager.Font70);
+                    string continuePrompt = "Press # to Continue";
+                    DrawText(continuePrompt, new Vector2((ScreenManager.ViewPort.Width / 2) - (ScreenManager.Font70.MeasureString(continuePrompt).X / 2),
+                                   ScreenManager.ViewPort.TitleSafeArea.Y + ScreenManager.ViewPort.TitleSafeArea.Height - ScreenManager.Font70.MeasureString(continuePrompt).Y), ref spriteBatch, ref ScreenManager.Font70);
                 }
             }
             spriteBatch.End();
@@ -738,9 +738,9 @@ namespace AvatarCashDash
 
         private bool IsTakingPart(string tag)
         {
-            foreach (string gamertags in gamerTags)
+            foreach (string gamerTag in gamerTags)
             {
-                if (tag == gamertags)
+                if (tag == gamerTag)
                 {
                     return true;
                 }
@@ -748,9 +748,9 @@ namespace AvatarCashDash
             return false;
         }
 
-        private Vector3 GetPedestal(int playerCount)
+        private Vector3 GetPedestal(int playerSlot)
         {
-            switch (playerCount)
+            switch (playerSlot)
             {
                 case 0: return new Vector3(-6.598777f, 0f, 0.13429052f);
                 case 1: return new Vector3(-2.098777f, 0f, 0.13429052f);
@@ -762,15 +762,15 @@ namespace AvatarCashDash
 
         private void DrawText(String text, Vector2 position, ref SpriteBatch spriteBatch, ref SpriteFont font)
         {
-            string[] buttons = new string[text.Length];
+            string[] textParts = new string[text.Length];
             for (int i = 0; i < text.Length; i++)
             {
-                buttons[i] = text.Substring(i, 1);
+                textParts[i] = text.Substring(i, 1);
             }
             Vector2 correction = position;
             correction.X += ((font.MeasureString(text).X) - ScreenManager.MessageBox.Width) / 2;
             spriteBatch.Draw(ScreenManager.MessageBox, correction - new Vector2(0, ScreenManager.MessageBox.Height * 0.2f), Color.White);
-            foreach (string s in buttons)
+            foreach (string s in textParts)
             {
                 switch (s)
                 {
@@ -802,14 +802,14 @@ namespace AvatarCashDash
             }
         }
 
-        private void DrawScore(int num, Vector3 position)
+        private void DrawScore(int score, Vector3 position)
         {
-            int[] digits = new int[num.ToString().Length];
-            for (int i = 0; i < num.ToString().Length; i++)
+            int[] digits = new int[score.ToString().Length];
+            for (int i = 0; i < score.ToString().Length; i++)
             {
                 // There is no minus model: a minus is the digit 1 laid on its side.
-                bool minus = num.ToString()[i] == '-';
-                digits[i] = minus ? 1 : int.Parse(num.ToString().Substring(i, 1));
+                bool minus = score.ToString()[i] == '-';
+                digits[i] = minus ? 1 : int.Parse(score.ToString().Substring(i, 1));
                 Matrix[] transforms = new Matrix[ScreenManager.Numbers[digits[i]].Bones.Count];
                 ScreenManager.Numbers[digits[i]].CopyAbsoluteBoneTransformsTo(transforms);
                 DrawModel(transforms, ScreenManager.Numbers[digits[i]], minus ? new Vector3(0, 0, MathHelper.PiOver2) : Vector3.Zero, position, 0.06f);
