@@ -269,8 +269,7 @@ namespace AvatarCashDash
                             {
                                 if (GetPosition(dude.GamerTag) > 0)
                                 {
-                                    int rand = random.Next(3);
-                                    switch (rand)
+                                    switch (random.Next(3))
                                     {
                                         case 0: dude.CurrentType = AnimationType.Commiserate1; break;
                                         case 1: dude.CurrentType = AnimationType.Commiserate2; break;
@@ -391,8 +390,7 @@ namespace AvatarCashDash
                     {
                         if (GetPosition(aiPlayers[i].GamerTag) > 0)
                         {
-                            int rand = random.Next(3);
-                            switch (rand)
+                            switch (random.Next(3))
                             {
                                 case 0: aiPlayers[i].CurrentType = AnimationType.Commiserate1; break;
                                 case 1: aiPlayers[i].CurrentType = AnimationType.Commiserate2; break;
