@@ -564,13 +564,13 @@ namespace AvatarCashDash
             DrawModel(ScreenManager.Swings);
             DrawModel(ScreenManager.Roundabout);
             DrawModel(ScreenManager.RoundAboutShadow);
-            foreach (Vector3 v3 in ScreenManager.BinPositions)
+            foreach (Vector3 binPosition in ScreenManager.BinPositions)
             {
-                DrawModel(ScreenManager.Bin, v3);
+                DrawModel(ScreenManager.Bin, binPosition);
             }
-            foreach (Vector3 v3 in ScreenManager.LampPositions)
+            foreach (Vector3 lampPosition in ScreenManager.LampPositions)
             {
-                DrawModel(ScreenManager.Lamppost, v3);
+                DrawModel(ScreenManager.Lamppost, lampPosition);
             }
             #endregion
             #region Benches
@@ -581,37 +581,37 @@ namespace AvatarCashDash
             }
             #endregion
             #region Trees
-            foreach (Vector3 v3 in ScreenManager.Tree1Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree1Positions)
             {
-                DrawModel(ScreenManager.Tree1, v3);
+                DrawModel(ScreenManager.Tree1, treePosition);
             }
 
-            foreach (Vector3 v3 in ScreenManager.Tree2Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree2Positions)
             {
-                DrawModel(ScreenManager.Tree2, v3);
+                DrawModel(ScreenManager.Tree2, treePosition);
             }
 
-            foreach (Vector3 v3 in ScreenManager.Tree3Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree3Positions)
             {
-                DrawModel(ScreenManager.Tree3, v3);
+                DrawModel(ScreenManager.Tree3, treePosition);
             }
-            foreach (Vector3 v3 in ScreenManager.TreeClusters)
+            foreach (Vector3 clusterPosition in ScreenManager.TreeClusters)
             {
                 foreach (TreeCluster t in ScreenManager.TreeCluster1Positions)
                 {
                     switch (t.Tree)
                     {
                         case 0:
-                            DrawModel(ScreenManager.Tree1, t.Position + v3);
+                            DrawModel(ScreenManager.Tree1, t.Position + clusterPosition);
                             break;
                         case 1:
-                            DrawModel(ScreenManager.Tree2, t.Position + v3);
+                            DrawModel(ScreenManager.Tree2, t.Position + clusterPosition);
                             break;
                         case 2:
-                            DrawModel(ScreenManager.Tree3, t.Position + v3);
+                            DrawModel(ScreenManager.Tree3, t.Position + clusterPosition);
                             break;
                         default:
-                            DrawModel(ScreenManager.Tree1, t.Position + v3);
+                            DrawModel(ScreenManager.Tree1, t.Position + clusterPosition);
                             break;
                     }
                 }
