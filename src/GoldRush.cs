@@ -533,7 +533,7 @@ namespace AvatarCashDash
                 zoomAmount = input.CurrentGamePadStates[(int)playerIndex].Triggers.Left - input.CurrentGamePadStates[(int)playerIndex].Triggers.Right;
 
                 currentCamera.Position.Y += zoomAmount * MOVESPEED;
-                currentCamera.Position.Y = MathHelper.Clamp(currentCamera.Position.Y, 5, 30);
+                currentCamera.Position.Y = MathHelper.Clamp(currentCamera.Position.Y, ScreenManager.MINZOOM, ScreenManager.MAXZOOM);
                 #endregion
 
                 #endregion
@@ -968,12 +968,12 @@ namespace AvatarCashDash
         }
         private Vector3 RandomVector3()
         {
-            return new Vector3(random.Next(-10, 10), 0.480319440f, random.Next(-10, 10));
+            return new Vector3(random.Next(ScreenManager.MINX, ScreenManager.MAXX), 0.480319440f, random.Next(ScreenManager.MINZ, ScreenManager.MAXZ));
         }
 
         private Vector3 RandomRotation()
         {
-            return new Vector3(0, random.Next(-10, 10), 0);
+            return new Vector3(0, random.Next(ScreenManager.MINROT, ScreenManager.MAXROT), 0);
         }
 
         private void CheckCollisions(ref AvatarDude player)
