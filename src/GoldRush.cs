@@ -164,7 +164,7 @@ namespace AvatarCashDash
                             ad.IdleAnimations[i] = new AvatarAnimation((AvatarAnimationPreset)i);
                         }
 
-                        ad.Rotation = new Vector3(0, 3f, 0);
+                        ad.Rotation = avatarRotation;
                         ad.PlayRandomIdle();
                         signedInGamer.Tag = ad;
                         playerNo++;
@@ -214,7 +214,7 @@ namespace AvatarCashDash
                     {
                         aiAd.IdleAnimations[b] = new AvatarAnimation((AvatarAnimationPreset)b);
                     }
-                    aiAd.Rotation = new Vector3(0, 3f, 0);
+                    aiAd.Rotation = avatarRotation;
                     aiAd.PlayRandomIdle();
 
                     aiPlayers.Add(aiAd);
@@ -1021,7 +1021,7 @@ namespace AvatarCashDash
                         ScreenManager.CrowdDudes[i].Position = Vector3.Zero;
                         break;
                 }
-                ScreenManager.CrowdDudes[i].Rotation = new Vector3(0, 3f, 0);
+                ScreenManager.CrowdDudes[i].Rotation = avatarRotation;
                 ScreenManager.CrowdDudes[i]._2DHeading = Vector2.Zero;
                 switch (i)
                 {
