@@ -424,18 +424,18 @@ namespace AvatarCashDash
             //give the player an avatar to show if he has no avatar
             if (RunningDude == null)
             {
-                byte[] avatarDude = null;
+                byte[] avatarDescription = null;
                 foreach (SignedInGamer gamer in Gamer.SignedInGamers)
                 {
                     if (gamer.Avatar.Description != null)
                     {
-                        avatarDude = gamer.Avatar.Description;
+                        avatarDescription = gamer.Avatar.Description;
                         break;
                     }
                 }
-                if (avatarDude == null)
-                    avatarDude = AvatarDescription.CreateRandom().Description;
-                RunningDude = new AvatarDude("Running Dude", Vector3.Zero, new AvatarDescription(avatarDude));
+                if (avatarDescription == null)
+                    avatarDescription = AvatarDescription.CreateRandom().Description;
+                RunningDude = new AvatarDude("Running Dude", Vector3.Zero, new AvatarDescription(avatarDescription));
                 RunningDude.CustomAnimations[1] = new CustomAvatarAnimationPlayer(CustomAnimationData[1].Name, CustomAnimationData[1].Length, CustomAnimationData[1].Keyframes);
                 RunningDude.CustomAnimations[0] = new CustomAvatarAnimationPlayer(CustomAnimationData[0].Name, CustomAnimationData[0].Length, CustomAnimationData[0].Keyframes);
                 RunningDude.Scale = 1.0f;
