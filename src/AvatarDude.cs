@@ -470,7 +470,7 @@ namespace AvatarCashDash
             else if (CurrentType == AnimationType.Faint)
             {
                 TimeSpan time = gameTime.ElapsedGameTime;
-                time = TimeSpan.FromTicks((long)(time.Ticks));
+                time = TimeSpan.FromTicks(time.Ticks);
                 // Faint plays slot 0, the Walk clip, once without looping and then rewinds it. It
                 // hands control to Run, so after fainting the dude appears to run until movement
                 // stops.
