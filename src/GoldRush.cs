@@ -897,9 +897,9 @@ namespace AvatarCashDash
                 Vector3 modelAbovePosition = new Vector3();
                 modelAbovePosition = ai.Position;
                 modelAbovePosition.Y += ai.Description.Height * ai.Scale;
-                float rad = model.Meshes[0].BoundingSphere.Radius;
+                float radius = model.Meshes[0].BoundingSphere.Radius;
                 modelAbovePosition.X = modelAbovePosition.X * (ai.Scale / modelSize);
-                modelAbovePosition.Y = modelAbovePosition.Y * ((ai.Scale / modelSize) + rad);
+                modelAbovePosition.Y = modelAbovePosition.Y * ((ai.Scale / modelSize) + radius);
                 modelAbovePosition.Z = modelAbovePosition.Z * (ai.Scale / modelSize);
                 DrawModel(transforms, model, Vector3.Zero, modelAbovePosition, modelSize);
                 #endregion
