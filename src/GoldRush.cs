@@ -164,7 +164,7 @@ namespace AvatarCashDash
                             ad.IdleAnimations[i] = new AvatarAnimation((AvatarAnimationPreset)i);
                         }
 
-                        ad.Rotation = new Vector3(0, 3f, 0);
+                        ad.Rotation = avatarRotation;
                         ad.PlayRandomIdle();
                         signedInGamer.Tag = ad;
                         playerNo++;
@@ -214,7 +214,7 @@ namespace AvatarCashDash
                     {
                         aiAd.IdleAnimations[b] = new AvatarAnimation((AvatarAnimationPreset)b);
                     }
-                    aiAd.Rotation = new Vector3(0, 3f, 0);
+                    aiAd.Rotation = avatarRotation;
                     aiAd.PlayRandomIdle();
 
                     aiPlayers.Add(aiAd);
@@ -533,7 +533,7 @@ namespace AvatarCashDash
                 zoomAmount = input.CurrentGamePadStates[(int)playerIndex].Triggers.Left - input.CurrentGamePadStates[(int)playerIndex].Triggers.Right;
 
                 currentCamera.Position.Y += zoomAmount * MOVESPEED;
-                currentCamera.Position.Y = MathHelper.Clamp(currentCamera.Position.Y, 5, 30);
+                currentCamera.Position.Y = MathHelper.Clamp(currentCamera.Position.Y, ScreenManager.MINZOOM, ScreenManager.MAXZOOM);
                 #endregion
 
                 #endregion
@@ -564,13 +564,13 @@ namespace AvatarCashDash
             DrawModel(ScreenManager.Swings);
             DrawModel(ScreenManager.Roundabout);
             DrawModel(ScreenManager.RoundAboutShadow);
-            foreach (Vector3 v3 in ScreenManager.BinPositions)
+            foreach (Vector3 binPosition in ScreenManager.BinPositions)
             {
-                DrawModel(ScreenManager.Bin, v3);
+                DrawModel(ScreenManager.Bin, binPosition);
             }
-            foreach (Vector3 v3 in ScreenManager.LampPositions)
+            foreach (Vector3 lampPosition in ScreenManager.LampPositions)
             {
-                DrawModel(ScreenManager.Lamppost, v3);
+                DrawModel(ScreenManager.Lamppost, lampPosition);
             }
             #endregion
             #region Benches
@@ -581,37 +581,37 @@ namespace AvatarCashDash
             }
             #endregion
             #region Trees
-            foreach (Vector3 v3 in ScreenManager.Tree1Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree1Positions)
             {
-                DrawModel(ScreenManager.Tree1, v3);
+                DrawModel(ScreenManager.Tree1, treePosition);
             }
 
-            foreach (Vector3 v3 in ScreenManager.Tree2Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree2Positions)
             {
-                DrawModel(ScreenManager.Tree2, v3);
+                DrawModel(ScreenManager.Tree2, treePosition);
             }
 
-            foreach (Vector3 v3 in ScreenManager.Tree3Positions)
+            foreach (Vector3 treePosition in ScreenManager.Tree3Positions)
             {
-                DrawModel(ScreenManager.Tree3, v3);
+                DrawModel(ScreenManager.Tree3, treePosition);
             }
-            foreach (Vector3 v3 in ScreenManager.TreeClusters)
+            foreach (Vector3 clusterPosition in ScreenManager.TreeClusters)
             {
                 foreach (TreeCluster t in ScreenManager.TreeCluster1Positions)
                 {
                     switch (t.Tree)
                     {
                         case 0:
-                            DrawModel(ScreenManager.Tree1, t.Position + v3);
+                            DrawModel(ScreenManager.Tree1, t.Position + clusterPosition);
                             break;
                         case 1:
-                            DrawModel(ScreenManager.Tree2, t.Position + v3);
+                            DrawModel(ScreenManager.Tree2, t.Position + clusterPosition);
                             break;
                         case 2:
-                            DrawModel(ScreenManager.Tree3, t.Position + v3);
+                            DrawModel(ScreenManager.Tree3, t.Position + clusterPosition);
                             break;
                         default:
-                            DrawModel(ScreenManager.Tree1, t.Position + v3);
+                            DrawModel(ScreenManager.Tree1, t.Position + clusterPosition);
                             break;
                     }
                 }
@@ -897,9 +897,9 @@ namespace AvatarCashDash
                 Vector3 modelAbovePosition = new Vector3();
                 modelAbovePosition = ai.Position;
                 modelAbovePosition.Y += ai.Description.Height * ai.Scale;
-                float rad = model.Meshes[0].BoundingSphere.Radius;
+                float radius = model.Meshes[0].BoundingSphere.Radius;
                 modelAbovePosition.X = modelAbovePosition.X * (ai.Scale / modelSize);
-                modelAbovePosition.Y = modelAbovePosition.Y * ((ai.Scale / modelSize) + rad);
+                modelAbovePosition.Y = modelAbovePosition.Y * ((ai.Scale / modelSize) + radius);
                 modelAbovePosition.Z = modelAbovePosition.Z * (ai.Scale / modelSize);
                 DrawModel(transforms, model, Vector3.Zero, modelAbovePosition, modelSize);
                 #endregion
@@ -968,12 +968,12 @@ namespace AvatarCashDash
         }
         private Vector3 RandomVector3()
         {
-            return new Vector3(random.Next(-10, 10), 0.480319440f, random.Next(-10, 10));
+            return new Vector3(random.Next(ScreenManager.MINX, ScreenManager.MAXX), 0.480319440f, random.Next(ScreenManager.MINZ, ScreenManager.MAXZ));
         }
 
         private Vector3 RandomRotation()
         {
-            return new Vector3(0, random.Next(-10, 10), 0);
+            return new Vector3(0, random.Next(ScreenManager.MINROT, ScreenManager.MAXROT), 0);
         }
 
         private void CheckCollisions(ref AvatarDude player)
@@ -1021,7 +1021,7 @@ namespace AvatarCashDash
                         ScreenManager.CrowdDudes[i].Position = Vector3.Zero;
                         break;
                 }
-                ScreenManager.CrowdDudes[i].Rotation = new Vector3(0, 3f, 0);
+                ScreenManager.CrowdDudes[i].Rotation = avatarRotation;
                 ScreenManager.CrowdDudes[i]._2DHeading = Vector2.Zero;
                 switch (i)
                 {
