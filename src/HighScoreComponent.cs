@@ -174,17 +174,17 @@ namespace AvatarCashDash
                         return;
                     }
 
-                    foreach (LocalNetworkGamer h in networkSession.LocalGamers)
+                    foreach (LocalNetworkGamer gamer in networkSession.LocalGamers)
                     {
-                        ReadIncomingPackets(h);
+                        ReadIncomingPackets(gamer);
                     }
                 }
                 else
                 {
 
-                    foreach (LocalNetworkGamer h in networkSession.LocalGamers)
+                    foreach (LocalNetworkGamer gamer in networkSession.LocalGamers)
                     {
-                        SendOutgoingPackets(h);
+                        SendOutgoingPackets(gamer);
                     }
 
 
@@ -404,8 +404,7 @@ namespace AvatarCashDash
         {
             try
             {
-                string AggregateSocreAsString = HighscoreLists.GetAggregateScoreAsString();
-                packetWriter.Write(AggregateSocreAsString);
+                packetWriter.Write(HighscoreLists.GetAggregateScoreAsString());
 
                 gamer.SendData(packetWriter, SendDataOptions.InOrder);
             }
@@ -447,9 +446,9 @@ namespace AvatarCashDash
 
                     foreach (string score in groups)
                     {
-                        Highscore tempHS = new Highscore();
-                        tempHS.Decode(score);
-                        HighscoreLists.ReceivedScores.Add(tempHS);
+                        Highscore receivedScore = new Highscore();
+                        receivedScore.Decode(score);
+                        HighscoreLists.ReceivedScores.Add(receivedScore);
                     }
 
                     HighscoreLists.AggregateScores();
