@@ -39,16 +39,16 @@ namespace AvatarCashDash
 
                 str = Regex.Replace(str, @"[^\u0000-\u007F]", "");
 
-                string[] s = str.Split(';');
+                string[] fields = str.Split(';');
 
-                if (s.Length != 5)
+                if (fields.Length != 5)
                     return false;
 
-                When = new DateTime(Int64.Parse(s[0]));
-                Gamer = s[1];
-                Score = Int64.Parse(s[2]);
-                Message = s[3];
-                ScoreType = s[4];
+                When = new DateTime(Int64.Parse(fields[0]));
+                Gamer = fields[1];
+                Score = Int64.Parse(fields[2]);
+                Message = fields[3];
+                ScoreType = fields[4];
 
                 return true;
             }
