@@ -195,7 +195,7 @@ namespace AvatarCashDash
             if (input == null)
                 throw new ArgumentNullException("input");
 
-            for (int x = 0; x < 4; x++)
+            for (int x = 0; x < InputState.MaxInputs; x++)
                 HandlePlayerInput(input, (PlayerIndex)x);
         }
 
@@ -208,7 +208,7 @@ namespace AvatarCashDash
 
             PlayerIndex pIndex;
             
-                if (input.IsMenuSelect((PlayerIndex)playerIndex, out pIndex))
+                if (input.IsMenuSelect(playerIndex, out pIndex))
                 {
                     if (SignedInGamer.SignedInGamers[playerIndex] != null)
                     {
@@ -230,7 +230,7 @@ namespace AvatarCashDash
                         }
                     }
                 }
-                if (input.IsNewButtonPress(Buttons.X, (PlayerIndex)playerIndex, out pIndex))
+                if (input.IsNewButtonPress(Buttons.X, playerIndex, out pIndex))
                 {
                     if (SignedInGamer.SignedInGamers[playerIndex] != null)
                     {
@@ -455,28 +455,28 @@ namespace AvatarCashDash
         }
         public List<int> NotSignedInIndexes()
         {
-            List<int> list = new List<int>();
-            list = SignedInIndexes();
-            List<int> list2 = new List<int>(4);
-            list2.Add(0);
-            list2.Add(1);
-            list2.Add(2);
-            list2.Add(3);
+            List<int> signedIn = new List<int>();
+            signedIn = SignedInIndexes();
+            List<int> notSignedIn = new List<int>(4);
+            notSignedIn.Add(0);
+            notSignedIn.Add(1);
+            notSignedIn.Add(2);
+            notSignedIn.Add(3);
 
-            for (int x = 0; x < list2.Count; x++)
+            for (int x = 0; x < notSignedIn.Count; x++)
             {
-                foreach (int index in list)
+                foreach (int index in signedIn)
                 {
-                    if (index == list2[x])
+                    if (index == notSignedIn[x])
                     {
-                        list2.RemoveAt(x);
+                        notSignedIn.RemoveAt(x);
                         x--;
                         if (x < 0)
                             break;
                     }
                 }
             }
-            return list2;
+            return notSignedIn;
         }
 
         public bool IsReady(string gamerTag)
