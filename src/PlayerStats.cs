@@ -46,8 +46,8 @@ namespace AvatarCashDash
 
                     using FileStream f = File.Open(filePath, FileMode.Create);
 
-                    XmlSerializer x = new XmlSerializer(Records.GetType());
-                    x.Serialize(f, Records);
+                    XmlSerializer serializer = new XmlSerializer(Records.GetType());
+                    serializer.Serialize(f, Records);
 
                     f.Close();
 
@@ -82,8 +82,8 @@ namespace AvatarCashDash
 
                     Records = new List<Record>();
 
-                    XmlSerializer x = new XmlSerializer(Records.GetType());
-                    Records = (List<Record>)x.Deserialize(f);
+                    XmlSerializer serializer = new XmlSerializer(Records.GetType());
+                    Records = (List<Record>)serializer.Deserialize(f);
 
                     f.Close();
 
@@ -235,15 +235,15 @@ namespace AvatarCashDash
 
             while (!sortDone)
             {
-                int curCash = int.MinValue;
+                int largestNet = int.MinValue;
                 int indexPos = 0;
 
                 for (int i = 0; i < recs.Count; i++)
                 {
                     int netAmt = recs[i].Cash - recs[i].Debt - recs[i].JunkBonds;
-                    if (netAmt > curCash)
+                    if (netAmt > largestNet)
                     {
-                        curCash = netAmt;
+                        largestNet = netAmt;
                         indexPos = i;
                     }
                 }
