@@ -197,13 +197,13 @@ namespace AvatarCashDash
         public void SetButtonPositions(string pos)
         {
             // Split the string up
-            string[] btns = pos.Split('~');
+            string[] positions = pos.Split('~');
 
             // pos needs at least four '~'-separated entries, each an x,y pair.
-            buttonPositions[0] = StringToVector2(btns[0]);
-            buttonPositions[1] = StringToVector2(btns[1]);
-            buttonPositions[2] = StringToVector2(btns[2]);
-            buttonPositions[3] = StringToVector2(btns[3]);
+            buttonPositions[0] = StringToVector2(positions[0]);
+            buttonPositions[1] = StringToVector2(positions[1]);
+            buttonPositions[2] = StringToVector2(positions[2]);
+            buttonPositions[3] = StringToVector2(positions[3]);
         }
 
         /// <summary>
