@@ -183,12 +183,12 @@ namespace AvatarCashDash
                     {
                         // Encode and store the settings
 
-                        string e = Encode();
+                        string encoded = Encode();
                         // Encode always returns at least its seven separators, so this test always
                         // passes.
-                        if (e != null && e != "")
+                        if (encoded != null && encoded != "")
                         {
-                            settingsFile.WriteLine(e);
+                            settingsFile.WriteLine(encoded);
                         }
                         // Write a blank so that we can add more
                         // options in the future.
