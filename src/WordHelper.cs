@@ -32,11 +32,11 @@ namespace AvatarCashDash
       float lineWidth = 0f;
 
       //Total text height
-      float fontHeight = 0f;
+      float textHeight = 0f;
 
       float spaceWidth = spriteFont.MeasureString(" ").X;
 
-      fontHeight = spriteFont.MeasureString(" ").Y;
+      textHeight = spriteFont.MeasureString(" ").Y;
 
       foreach (string word in words)
       {
@@ -56,13 +56,13 @@ namespace AvatarCashDash
         }
         else
         {
-          // fontHeight starts at one line's height, so the first line is counted. All words after
+          // textHeight starts at one line's height, so the first line is counted. All words after
           // the last line that fits are dropped.
-          if ((fontHeight + size.Y) < maxTextHeight)
+          if ((textHeight + size.Y) < maxTextHeight)
           {
             sb.Append("\n" + word + " ");
             lineWidth = size.X + spaceWidth;
-            fontHeight += size.Y;
+            textHeight += size.Y;
           }
           else
             break;
