@@ -127,7 +127,7 @@ namespace AvatarCashDash
                     int range = random.Next(-2, 3);
                     droppingCoins[i].Position =
                         new Vector3((float)random.NextDouble() * range,
-                                    (float)random.Next(4, 10),
+                                    random.Next(4, 10),
                                     (float)random.NextDouble() * range);
                 }
 
