@@ -62,16 +62,16 @@ namespace AvatarCashDash
             menu = new Menu("Pause Menu", ScreenManager.Font70);
             MenuItem m;
 
-            Vector2 v = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X, ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
+            Vector2 menuPosition = new Vector2(ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.X, ScreenManager.GraphicsDevice.Viewport.TitleSafeArea.Y);
 
-            m = new MenuItem(v + new Vector2(50, 0));
+            m = new MenuItem(menuPosition + new Vector2(50, 0));
             m.Text = "Resume";
             m.Description = "Resume the current game.";
             m.OnSelect+=new MenuItem.EventHandler(x_OnSelect1);
             m.OnCancel+=new MenuItem.EventHandler(x_OnCancel);
             menu.AddMenuItem(m);
 
-            m = new MenuItem(v + new Vector2(50, ScreenManager.SelectedTex.Height * 0.3f));
+            m = new MenuItem(menuPosition + new Vector2(50, ScreenManager.SelectedTex.Height * 0.3f));
             m.Text = "Quit";
             m.Description = "I've had enough and want to quit the current game.";
             m.OnSelect+=new MenuItem.EventHandler(x_OnSelect2);
@@ -85,9 +85,9 @@ namespace AvatarCashDash
         }
         void x_OnSelect2(object sender, SelectEventArgs e)
         {
-            MessageBoxScreen m = new MessageBoxScreen(Resources.ConfirmQuitGame, MessageBoxScreen.MsgBoxButtons.YesNo);
-            m.Accepted += new EventHandler<PlayerIndexEventArgs>(ConfirmQuitMessageBoxAccepted);
-            ScreenManager.AddScreen(m, ControllingPlayer);
+            MessageBoxScreen confirmQuitMessageBox = new MessageBoxScreen(Resources.ConfirmQuitGame, MessageBoxScreen.MsgBoxButtons.YesNo);
+            confirmQuitMessageBox.Accepted += new EventHandler<PlayerIndexEventArgs>(ConfirmQuitMessageBoxAccepted);
+            ScreenManager.AddScreen(confirmQuitMessageBox, ControllingPlayer);
         }
         void x_OnCancel(object sender, SelectEventArgs e)
         {
@@ -136,15 +136,15 @@ namespace AvatarCashDash
 
             for (int i = 0; i < MAXDROPPINGCOINS; i++)
             {
-                DroppingCoin t;
+                DroppingCoin coin;
 
-                t = new DroppingCoin();
+                coin = new DroppingCoin();
 
-                t.RotateSpeed = random.Next(1, 5);
-                int temp = random.Next(-2, 3);
-                t.Position = new Vector3((float)random.NextDouble() * temp, random.Next(4, 10), (float)random.NextDouble() * temp);
+                coin.RotateSpeed = random.Next(1, 5);
+                int range = random.Next(-2, 3);
+                coin.Position = new Vector3((float)random.NextDouble() * range, random.Next(4, 10), (float)random.NextDouble() * range);
 
-                droppingCoins.Add(t);
+                droppingCoins.Add(coin);
             }
             
             bg1Position = Vector2.Zero;
@@ -189,8 +189,8 @@ namespace AvatarCashDash
                 {
                     droppingCoins[i] = new DroppingCoin();
                     droppingCoins[i].RotateSpeed = random.Next(1, 5);
-                    int temp = random.Next(-2, 3);
-                    droppingCoins[i].Position = new Vector3((float)random.NextDouble() * temp, random.Next(4, 10), (float)random.NextDouble() * temp);
+                    int range = random.Next(-2, 3);
+                    droppingCoins[i].Position = new Vector3((float)random.NextDouble() * range, random.Next(4, 10), (float)random.NextDouble() * range);
                 }
                 droppingCoins[i].Rotation.Y += droppingCoins[i].RotateSpeed * (float)gameTime.ElapsedGameTime.TotalSeconds;
                 droppingCoins[i].Position.Y -= GRAVITY * (float)gameTime.ElapsedGameTime.TotalSeconds;
