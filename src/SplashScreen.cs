@@ -210,14 +210,14 @@ namespace AvatarCashDash
             if (bbqDone == false)
             {
                 // Logo
-                spriteBatch.Draw(bbqLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - bbqLogo.Width / 2, (int)(ScreenManager.ViewPort.Height / 2 - bbqLogo.Height / 2)), new Color(Color.White.R, Color.White.G, Color.White.B, bbqAlpha));
+                spriteBatch.Draw(bbqLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - bbqLogo.Width / 2, ScreenManager.ViewPort.Height / 2 - bbqLogo.Height / 2), new Color(Color.White.R, Color.White.G, Color.White.B, bbqAlpha));
                 // Tagline
                 spriteBatch.DrawString(mediumFont, TEETH, currentTextPos, new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, bbqAlpha));
             }
             else if (prisarenDone == false)
             {
                 // PRISAREN
-                spriteBatch.Draw(prisarenLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - prisarenLogo.Width / 2, (int)(ScreenManager.ViewPort.Height / 2 - prisarenLogo.Height / 2)), new Color(Color.White.R, Color.White.G, Color.White.B, prisarenAlpha));
+                spriteBatch.Draw(prisarenLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - prisarenLogo.Width / 2, ScreenManager.ViewPort.Height / 2 - prisarenLogo.Height / 2), new Color(Color.White.R, Color.White.G, Color.White.B, prisarenAlpha));
                 // Design by
                 spriteBatch.DrawString(mediumFont, GRAPHICSDESIGN, new Vector2(ScreenManager.ViewPort.Width / 2 - mediumFont.MeasureString(GRAPHICSDESIGN).X / 2, ScreenManager.ViewPort.Height / 2 - prisarenLogo.Height / 2 - mediumFont.MeasureString(GRAPHICSDESIGN).Y), new Color(Color.Silver.R, Color.Silver.G, Color.Silver.B, prisarenAlpha));
                 // Site
@@ -226,7 +226,7 @@ namespace AvatarCashDash
             else if ((bbqDone == true) && (prisarenDone == true))
             {
                 // Splash screen
-                spriteBatch.Draw(ScreenManager.ACDLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - ScreenManager.ACDLogo.Width / 2, (int)(ScreenManager.ViewPort.Height / 2 - ScreenManager.ACDLogo.Height / 2)), new Color(Color.White.R, Color.White.G, Color.White.B, splashAlpha));
+                spriteBatch.Draw(ScreenManager.ACDLogo, new Vector2(ScreenManager.ViewPort.Width / 2 - ScreenManager.ACDLogo.Width / 2, ScreenManager.ViewPort.Height / 2 - ScreenManager.ACDLogo.Height / 2), new Color(Color.White.R, Color.White.G, Color.White.B, splashAlpha));
             }
             
             // Click text if needed
