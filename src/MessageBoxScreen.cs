@@ -195,18 +195,18 @@ namespace AvatarCashDash
       spriteBatch.DrawString(font, message, textPosition, color);
 
       //Draws ok button
-      Vector2 bounceButtonPosition = new Vector2(backgroundRectangle.X + BUTTONADJUST + BUTTONADJUST, backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallA.Height - BUTTONADJUST);
+      Vector2 okButtonPosition = new Vector2(backgroundRectangle.X + BUTTONADJUST + BUTTONADJUST, backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallA.Height - BUTTONADJUST);
       // The accept icon sits two margins in from the frame's left edge, with its bottom one margin
       // above the frame's bottom. Its label is drawn to its right, centered on its height.
       if (IncludeOk())
-        ButtonHelper.Draw(ScreenManager.SmallA, okButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Right, bounceButtonPosition, ScreenManager.Font, Color.White);
+        ButtonHelper.Draw(ScreenManager.SmallA, okButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Right, okButtonPosition, ScreenManager.Font, Color.White);
 
       //Draws cancel button
-      Vector2 resumeButtonPosition = new Vector2(backgroundRectangle.X + backgroundRectangle.Width - ScreenManager.SmallB.Width - ScreenManager.Font.MeasureString(Resources.No).X + 10, backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallB.Height - BUTTONADJUST);
+      Vector2 cancelButtonPosition = new Vector2(backgroundRectangle.X + backgroundRectangle.Width - ScreenManager.SmallB.Width - ScreenManager.Font.MeasureString(Resources.No).X + 10, backgroundRectangle.Y + backgroundRectangle.Height - ScreenManager.SmallB.Height - BUTTONADJUST);
       // The cancel icon is placed in from the right edge, leaving room for a label measured from
       // the No text. Its label is drawn to its left.
       if (IncludeCancel())
-        ButtonHelper.Draw(ScreenManager.SmallB, cancelButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Left, resumeButtonPosition, ScreenManager.Font, Color.White);
+        ButtonHelper.Draw(ScreenManager.SmallB, cancelButtonText, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Left, cancelButtonPosition, ScreenManager.Font, Color.White);
 
       //Draws buy game button
       if (Guide.IsTrialMode)
