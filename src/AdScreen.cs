@@ -62,9 +62,9 @@ namespace AvatarCashDash
             gameFont = content.Load<SpriteFont>("Assets\\fonts\\calibri32");
 
             Random r = new Random();
-            int Value = r.Next(2);
+            int backgroundIndex = r.Next(2);
 
-            switch (Value)
+            switch (backgroundIndex)
             {
                 case 0:
                     backgroundTexture = content.Load<Texture2D>("Assets\\backgrounds\\menu_screen_1");
