@@ -173,7 +173,7 @@ namespace AvatarCashDash
 
             // Text starts at the top-left of the title-safe area and is not wrapped, so the line
             // breaks in scoringText alone decide where each line ends.
-            spriteBatch.DrawString(gameFont, scoringText, new Vector2(ScreenManager.ViewPort.TitleSafeArea.X, (float)ScreenManager.ViewPort.TitleSafeArea.Y), Color.Yellow);
+            spriteBatch.DrawString(gameFont, scoringText, new Vector2(ScreenManager.ViewPort.TitleSafeArea.X, ScreenManager.ViewPort.TitleSafeArea.Y), Color.Yellow);
 
             // Measures back from the bottom-right of the original title-safe area. Example: a safe
             // area at X 64 and 1152 wide, a 40-pixel icon and a 100-pixel Accept label give X = 64
