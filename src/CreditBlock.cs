@@ -72,7 +72,7 @@ namespace AvatarCashDash
 
             for (int i = 0; i < Lines.Count; i++)
             {
-                Lines[i].Position.X = currentPosition.X + SetX(Lines[i]).X;
+                Lines[i].Position.X = currentPosition.X + CenteringOffset(Lines[i]).X;
                 Lines[i].Position.Y = currentPosition.Y + font.MeasureString(Lines[i].Text).Y / 1.5f * i;
             }
         }
@@ -101,10 +101,10 @@ namespace AvatarCashDash
             }
         }
 
-        private Vector2 SetX(CreditLine line)
+        private Vector2 CenteringOffset(CreditLine line)
         {
-            float fontSize = font.MeasureString(line.Text).X;
-            return new Vector2(-fontSize / 2f, 0f);
+            float textWidth = font.MeasureString(line.Text).X;
+            return new Vector2(-textWidth / 2f, 0f);
 
         }
 
