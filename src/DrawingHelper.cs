@@ -29,21 +29,21 @@ namespace AvatarCashDash
         /// </summary>
         public static void Draw3DText(string theText, ref SpriteFont font, ref SpriteBatch spriteBatch, Vector2 position, Color fontColor)
         {
-            Color blackColor = new Color(0, 0, 0, 20);
+            Color shadowColor = new Color(0, 0, 0, 20);
 
             // Ten faint black copies and five gray ones, each one pixel further right and down,
             // build a shadow; the final text lands 15 pixels right and down from position.
             for (int i = 0; i < 10; i++)
             {
-                spriteBatch.DrawString(font, theText, position, blackColor);
+                spriteBatch.DrawString(font, theText, position, shadowColor);
                 position.X += 1;
                 position.Y += 1;
             }
 
-            blackColor = Color.Gray;
+            shadowColor = Color.Gray;
             for (int i = 0; i < 5; i++)
             {
-                spriteBatch.DrawString(font, theText, position, blackColor);
+                spriteBatch.DrawString(font, theText, position, shadowColor);
                 position.X += 1;
                 position.Y += 1;
             }
