@@ -10,8 +10,7 @@ namespace AvatarCashDash
 
         public static int LineCount(this string theString)
         {
-            string text = theString;
-            string[] lines = text.Split('\n');
+            string[] lines = theString.Split('\n');
             int real = 0;
             foreach (string line in lines)
             {
@@ -22,8 +21,7 @@ namespace AvatarCashDash
 
         public static string GetString(this string theString, int startLine, int numLines)
         {
-            string text = theString;
-            string[] lines = text.Split('\n');
+            string[] lines = theString.Split('\n');
             string result ="";
             for (int i=0; i<numLines; i++)
             {
