@@ -194,9 +194,9 @@ namespace AvatarCashDash
             spriteBatch.Draw(topTex, topImageRect, Color.White);
 
             buttonVector =
-                 new Vector2(ScreenManager.OrigTileSafeArea.X + ScreenManager.OrigTileSafeArea.Width -
+                 new Vector2(ScreenManager.OrigTitleSafeArea.X + ScreenManager.OrigTitleSafeArea.Width -
                 (ScreenManager.SmallA.Width + ScreenManager.Font.MeasureString(Resources.Accept).X + 25),
-                 ScreenManager.OrigTileSafeArea.Y + ScreenManager.OrigTileSafeArea.Height - ScreenManager.SmallA.Height - ScreenManager.SmallB.Height - 25);
+                 ScreenManager.OrigTitleSafeArea.Y + ScreenManager.OrigTitleSafeArea.Height - ScreenManager.SmallA.Height - ScreenManager.SmallB.Height - 25);
               
             ButtonHelper.Draw(ScreenManager.SmallA, Resources.Next, spriteBatch, ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Right, buttonVector, ScreenManager.Font, Color.Red);
           

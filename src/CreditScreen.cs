@@ -178,9 +178,9 @@ namespace AvatarCashDash
             // X leaves room for an A icon, the Accept text and 25 pixels before the safe area's
             // right edge. Y sits above both icons plus 25 pixels: a safe area with Y 36, height
             // 648 and 40-pixel icons gives 36 + 648 - 40 - 40 - 25 = 579.
-            buttonVector = new Vector2(ScreenManager.OrigTileSafeArea.X + ScreenManager.OrigTileSafeArea.Width 
+            buttonVector = new Vector2(ScreenManager.OrigTitleSafeArea.X + ScreenManager.OrigTitleSafeArea.Width 
                 - (ScreenManager.SmallA.Width + ScreenManager.Font.MeasureString(Resources.Accept).X + 25), 
-                ScreenManager.OrigTileSafeArea.Y+ScreenManager.OrigTileSafeArea.Height-ScreenManager.SmallA.Height
+                ScreenManager.OrigTitleSafeArea.Y+ScreenManager.OrigTitleSafeArea.Height-ScreenManager.SmallA.Height
             -ScreenManager.SmallB.Height-25);
 
             // Moves down one B icon, so 579 becomes 619 in that example, an A icon plus 25 pixels

@@ -181,9 +181,9 @@ namespace AvatarCashDash
             // button icons plus 25.
             buttonVector =
                 new Vector2(
-                    ScreenManager.OrigTileSafeArea.X + ScreenManager.OrigTileSafeArea.Width -
+                    ScreenManager.OrigTitleSafeArea.X + ScreenManager.OrigTitleSafeArea.Width -
                     (ScreenManager.SmallA.Width + ScreenManager.Font.MeasureString(Resources.Accept).X + 25),
-                    ScreenManager.OrigTileSafeArea.Y + ScreenManager.OrigTileSafeArea.Height -
+                    ScreenManager.OrigTitleSafeArea.Y + ScreenManager.OrigTitleSafeArea.Height -
                     ScreenManager.SmallA.Height - ScreenManager.SmallB.Height - 25);
             ButtonHelper.Draw(ScreenManager.SmallA, Resources.Continue, spriteBatch,
                 ButtonHelper.TextAlignment.Middle, ButtonHelper.TextPosition.Right, buttonVector,

@@ -145,7 +145,7 @@ namespace AvatarCashDash
 
         public bool IsSettingsLoaded;
 
-        //the tile safe viewport we will create for moving between high and low resolutions
+        //the title safe viewport we will create for moving between high and low resolutions
         Viewport origViewport;
         Viewport newViewport;
         public Viewport ViewPort
@@ -171,12 +171,12 @@ namespace AvatarCashDash
             set { origViewportRect = value; }
         }
         //store the size of the original viewports's title safe area
-        Rectangle origTileSafeArea;
+        Rectangle origTitleSafeArea;
 
-        public Rectangle OrigTileSafeArea
+        public Rectangle OrigTitleSafeArea
         {
-            get { return origTileSafeArea; }
-            set { origTileSafeArea = value; }
+            get { return origTitleSafeArea; }
+            set { origTitleSafeArea = value; }
         }
 
         /// <summary>
@@ -383,7 +383,7 @@ namespace AvatarCashDash
             //cache the viewport
             origViewport = graphics.GraphicsDevice.Viewport;
             //cache the titlesafe area
-            origTileSafeArea = graphics.GraphicsDevice.Viewport.TitleSafeArea;
+            origTitleSafeArea = graphics.GraphicsDevice.Viewport.TitleSafeArea;
             //convert it to a rect and save it for later
             origViewportRect = new Rectangle(origViewport.X, origViewport.Y, origViewport.Width, origViewport.Height);
             AddCrowdDudes();
