@@ -77,7 +77,7 @@ namespace AvatarCashDash
             screenManager.Graphics = graphics;
         }
 
-        void graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
+        internal static void graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
         {
             e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }

@@ -29,14 +29,9 @@ namespace AvatarCashDash
             graphics.PreferredBackBufferHeight = 720;
             graphics.PreferMultiSampling = true;  // Turn on anti-aliasing
             // MonoGame asks for 32 samples, more than most devices have; the Xbox 360 used 4.
-            graphics.PreparingDeviceSettings += graphics_PreparingDeviceSettings;
+            graphics.PreparingDeviceSettings += AvatarQuizGame.graphics_PreparingDeviceSettings;
             graphics.ApplyChanges();
             Content.RootDirectory = "Content";
-        }
-
-        void graphics_PreparingDeviceSettings(object sender, PreparingDeviceSettingsEventArgs e)
-        {
-            e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
         }
 
         protected override void LoadContent()
